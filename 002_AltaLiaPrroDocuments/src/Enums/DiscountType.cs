@@ -1,0 +1,16 @@
+using System.Xml.Serialization;
+
+namespace AltaLia.Prro.Documents.Enums
+{
+	/// <summary>
+	/// Codes 0 and 1 equal the ordinals. ReceiptTotal holds this type as nullable.
+	/// </summary>
+	public enum DiscountType
+	{
+		[XmlEnum("0")]
+		Absolute,
+
+		[XmlEnum("1")]
+		Percent
+	}
+}

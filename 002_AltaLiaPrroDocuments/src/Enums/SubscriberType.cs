@@ -1,0 +1,16 @@
+using System.Xml.Serialization;
+
+namespace AltaLia.Prro.Documents.Enums
+{
+	/// <summary>
+	/// Serialized as M01/M02; the ordinals 0 and 1 are not written.
+	/// </summary>
+	public enum SubscriberType
+	{
+		[XmlEnum("M01")]
+		Individual,
+
+		[XmlEnum("M02")]
+		Entities
+	}
+}

@@ -1,0 +1,40 @@
+using System;
+using System.Xml.Serialization;
+
+using Models = AltaLia.Prro.Documents.Models.Receipt;
+
+namespace AltaLia.Prro.Documents.Internal.Models.Receipt
+{
+    /// <summary>
+    /// <para>Информация по операции ломбарда</para>
+    /// </summary>
+    [Serializable]
+    public class ReceiptPawnshopBodyItem
+        : ReceiptBodyItem
+    {
+        /// <summary>
+        /// Направление операции:
+        /// true - выдача суммы,
+        /// false - получение суммы
+        /// </summary>
+        [XmlElement("PWNDIR")]
+        public bool Direction { get; set; }
+
+        /// <summary>
+        /// Parameterless constructor needed by XmlSerializer.
+        /// </summary>
+        public ReceiptPawnshopBodyItem()
+            : base()
+        { }
+
+        /// <summary>
+        /// Hides the base ToViewModel with new; only Direction is carried over, with true for
+        /// paying out a sum and false for receiving one.
+        /// </summary>
+        public new Models.ReceiptPawnshopBodyItem ToViewModel() => new()
+        {
+            Direction = Direction
+        };
+
+    }
+}

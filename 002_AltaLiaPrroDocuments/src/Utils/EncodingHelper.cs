@@ -1,0 +1,22 @@
+using System.Text;
+
+namespace AltaLia.Prro.Documents.Utils
+{
+    public static class EncodingHelper
+    {
+        public static byte[] ToW1251(this string e) => GlobalEncoding.GetBytes(e);
+
+        public static string FromW1251(this byte[] e) => GlobalEncoding.GetString(e);
+
+        public static byte[] ToUtf8(this string e) => Encoding.UTF8.GetBytes(e);
+
+        public static string FromUtf8(this byte[] e) => Encoding.UTF8.GetString(e);
+
+        /// <summary>
+        /// Windows-1251 must be obtainable through Encoding.GetEncoding; a new Encoding instance is
+        /// fetched on every access, and it is shared by ToW1251, FromW1251 and the XML writer
+        /// settings.
+        /// </summary>
+        public static Encoding GlobalEncoding => Encoding.GetEncoding("Windows-1251");
+    }
+}
