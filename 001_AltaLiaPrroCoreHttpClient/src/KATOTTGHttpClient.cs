@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using AltaLia.Prro.Documents.Models.Configuration;
 using AltaLia.Prro.Documents.Models.KATOTTG;
 using Newtonsoft.Json;
-using AltaLia.Prro.Documents.Models.KATUUTG;
 
 namespace AltaLia.Prro.Core.HttpClient
 {

@@ -7,7 +7,6 @@ using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using AltaLia.Prro.Core.HttpClient.Interfaces;
 using AltaLia.Prro.Documents.Exceptions;
-using AltaLia.Prro.Documents.Models;
 using AltaLia.Prro.Documents.Models.Configuration;
 using AltaLia.Prro.Documents.Utils;
 

@@ -8,7 +8,6 @@ using AltaLia.Prro.Documents.Utils;
 using Newtonsoft.Json;
 using System;
 using AltaLia.Prro.Core.HttpClient.Interfaces;
-using AltaLia.Prro.Documents.Utils.Verify;
 
 namespace AltaLia.Prro.Core.HttpClient.Commands
 {

@@ -6,14 +6,14 @@ using AltaLia.Prro.Documents.Models.ServerResponse.AvailableBusinessUnits;
 namespace AltaLia.Prro.Core.HttpClient.Commands
 {
     /// <summary>
-    /// Lists business units tied to the signing certificate. useSubject is true here, unlike the
+    /// Lists business units tied to the signing certificate. A signaturer is required here, unlike the
     /// cashier command.
     /// </summary>
     public class GetAvailableBusinessUnitsByCertificateCommand
          : BaseCommand, ICommand<AvailableBusinessUnitsResponse>, IPrroCommand
     {
         public GetAvailableBusinessUnitsByCertificateCommand(IDigitalSignaturer signature)
-            : base(signature, useSubject: true)
+            : base(signature, signatureRequired: true)
         {
         }
 

@@ -6,13 +6,13 @@ using AltaLia.Prro.Documents.Models.ServerResponse.CashierList;
 namespace AltaLia.Prro.Core.HttpClient.Commands
 {
     /// <summary>
-    /// Requests the cashier list; built with useSubject false.
+    /// Requests the cashier list; the signaturer is not required.
     /// </summary>
     public class GetCashierCommand
           : BaseCommand, ICommand<CashierListResponse>, IPrroCommand
     {
         public GetCashierCommand(IDigitalSignaturer signature)
-            : base(signature, useSubject: false)
+            : base(signature, signatureRequired: false)
         {
         }
 

@@ -17,7 +17,7 @@ namespace AltaLia.Prro.Core.HttpClient.Commands
         public ulong LocalNumber { get; set; }
 
         public GetDocumentInfoByLocalNumberCommand(IDigitalSignaturer signature)
-           : base(signature, useSubject: false)
+           : base(signature, signatureRequired: false)
         {
         }
 

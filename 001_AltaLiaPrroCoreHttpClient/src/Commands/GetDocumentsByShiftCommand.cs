@@ -17,7 +17,7 @@ namespace AltaLia.Prro.Core.HttpClient.Commands
         public string OpenShiftFiscalNumber { get; set; }
 
         public GetDocumentsByShiftCommand(IDigitalSignaturer signature)
-           : base(signature, useSubject: false)
+           : base(signature, signatureRequired: false)
         {
         }
 

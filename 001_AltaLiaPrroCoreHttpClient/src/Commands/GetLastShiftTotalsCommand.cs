@@ -13,7 +13,7 @@ namespace AltaLia.Prro.Core.HttpClient.Commands
     {
         public ulong FiscalNumberPrro { get; set; }
         public GetLastShiftTotalsCommand(IDigitalSignaturer signature)
-            : base(signature, useSubject: false)
+            : base(signature, signatureRequired: false)
         {
         }
 

@@ -6,7 +6,7 @@ using AltaLia.Prro.Documents.Models.ServerResponse.PrroState;
 namespace AltaLia.Prro.Core.HttpClient.Commands
 {
     /// <summary>
-    /// Queries register state with useSubject true. The offline session values are forwarded only
+    /// Queries register state; a signaturer is required. The offline session values are forwarded only
     /// when set.
     /// </summary>
     public class GetPrroStateCommand
@@ -17,7 +17,7 @@ namespace AltaLia.Prro.Core.HttpClient.Commands
         public long? OfflineSeed { get; set; } = null;
 
         public GetPrroStateCommand(IDigitalSignaturer signature)
-            : base(signature, useSubject: true)
+            : base(signature, signatureRequired: true)
         {
         }
 

@@ -12,7 +12,7 @@ namespace AltaLia.Prro.Core.HttpClient.Commands
            : BaseCommand, ICommand<ServerStateResponse>, IPrroCommand
     {
         public GetServerStateCommand(IDigitalSignaturer signature)
-            : base(signature, useSubject: false)
+            : base(signature, signatureRequired: false)
         {
         }
 

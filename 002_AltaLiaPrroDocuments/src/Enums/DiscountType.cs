@@ -11,6 +11,12 @@ namespace AltaLia.Prro.Documents.Enums
 		Absolute,
 
 		[XmlEnum("1")]
-		Percent
+		Percent,
+
+		/// <summary>Alias of Absolute: a discount given as a sum (no XmlEnum: it writes Absolute's code).</summary>
+		Amount = Absolute,
+
+		/// <summary>Alias of Absolute: a discount given as a sum in hryvnias (no XmlEnum: it writes Absolute's code).</summary>
+		Grn = Absolute
 	}
 }

@@ -39,6 +39,9 @@ namespace AltaLia.Prro.Documents.Enums
 		/// Документ подписанный отправителем и подписью сервера ЦА
 		/// </summary>
 		[XmlEnum("5")]
-		SignedBySenderAndServerXml
+		SignedBySenderAndServerXml,
+
+		/// <summary>Alias of SignedBySenderXml: the document as the sender signed and sent it (no XmlEnum: it writes SignedBySenderXml's code).</summary>
+		XmlInserted = SignedBySenderXml
 	}
 }

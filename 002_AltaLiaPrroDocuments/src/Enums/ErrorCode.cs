@@ -51,6 +51,9 @@ namespace AltaLia.Prro.Documents.Enums
 		InvalidQueryParameter,
 
 		[XmlEnum("12")]
-		CryptographyError
+		CryptographyError,
+
+		/// <summary>Alias of Ok (no XmlEnum: it writes Ok's code).</summary>
+		NoError = Ok
 	}
 }

@@ -22,7 +22,10 @@ namespace AltaLia.Prro.Documents.Enums
 		ResumptionWork,
 
 		[XmlEnum("M015")]
-		Changes
+		Changes,
+
+		/// <summary>Alias of Registration (no XmlEnum: it writes Registration's code).</summary>
+		RegisterNew = Registration
 	}
 
 	[XmlType(IncludeInSchema = false)]
@@ -39,6 +42,9 @@ namespace AltaLia.Prro.Documents.Enums
 
 		[XmlEnum("M044")]
 		InternetTrade,
+
+		/// <summary>Alias of Stationary: a single stationary checkout (no XmlEnum: it writes Stationary's code).</summary>
+		PaymentTerminalSingle = Stationary
 	}
 
 	/// <summary>

@@ -26,6 +26,9 @@ namespace AltaLia.Prro.Documents.Enums
 		Working,
 
 		[XmlEnum("M053")]
-		WorkingWithReservePrro
+		WorkingWithReservePrro,
+
+		/// <summary>Alias of Working: the register works in the usual way, offline mode included (no XmlEnum: it writes Working's code).</summary>
+		WORK_USUAL = Working
 	}
 }

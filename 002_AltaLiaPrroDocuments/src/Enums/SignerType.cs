@@ -12,6 +12,12 @@ namespace AltaLia.Prro.Documents.Enums
 		Individual,
 
 		[XmlEnum("M12")]
-		Entities
+		Entities,
+
+		/// <summary>Alias of Individual: the form carries the signing person's own tax number (no XmlEnum: it writes Individual's code).</summary>
+		Director = Individual,
+
+		/// <summary>Alias of Entities: the form carries an organisation's tax number (no XmlEnum: it writes Entities's code).</summary>
+		Org = Entities
 	}
 }

@@ -11,6 +11,12 @@ namespace AltaLia.Prro.Documents.Enums
 		Individual,
 
 		[XmlEnum("M02")]
-		Entities
+		Entities,
+
+		/// <summary>Alias of Individual (no XmlEnum: it writes Individual's code).</summary>
+		Taxpayer = Individual,
+
+		/// <summary>Alias of Entities: chosen for an organisation signer (no XmlEnum: it writes Entities's code).</summary>
+		AgentTaxService = Entities
 	}
 }

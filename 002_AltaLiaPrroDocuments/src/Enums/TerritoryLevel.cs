@@ -9,6 +9,9 @@ namespace AltaLia.Prro.Documents.Enums
 		District = 2,
 		Community = 3,
 		City = 4,
-		CityDistrict = 5
+		CityDistrict = 5,
+
+		/// <summary>Alias of Region: the top level of the KATOTTG codifier.</summary>
+		Area = Region
 	}
 }

@@ -11,7 +11,13 @@ namespace AltaLia.Prro.Documents.Enums
 		Individual,
 
 		[XmlEnum("J13")]
-		Entities
+		Entities,
+
+		/// <summary>Alias of Entities: the code chosen for an organisation signer (J13) (no XmlEnum: it writes Entities's code).</summary>
+		FirstCode = Entities,
+
+		/// <summary>Alias of Individual: the code chosen for an individual signer (F13) (no XmlEnum: it writes Individual's code).</summary>
+		SecondCode = Individual
 	}
 
 	public enum CheckDocumentSubType
@@ -33,6 +39,53 @@ namespace AltaLia.Prro.Documents.Enums
 
 		[XmlEnum("5")]
 		CheckStorno,
+
+		/// <summary>Cash withdrawal (issuance of cash).</summary>
+		[XmlEnum("6")]
+		CashWithdrawal = 6,
+
+		/// <summary>Currency conversion.</summary>
+		[XmlEnum("7")]
+		Conversion = 7,
+
+		/// <summary>Corrective check.</summary>
+		[XmlEnum("8")]
+		Corrective = 8,
+
+		/// <summary>Cash declaration check.</summary>
+		[XmlEnum("9")]
+		Declaration = 9,
+
+		/// <summary>Double control check.</summary>
+		[XmlEnum("10")]
+		DoubleControl = 10,
+
+		/// <summary>Alias of CheckGoods: a sale (no XmlEnum: it writes CheckGoods's code).</summary>
+		Income = CheckGoods,
+
+		/// <summary>Alias of CheckGoods: a sale (no XmlEnum: it writes CheckGoods's code).</summary>
+		Sell = CheckGoods,
+
+		/// <summary>Alias of CheckGoods: a sale (no XmlEnum: it writes CheckGoods's code).</summary>
+		Receipt = CheckGoods,
+
+		/// <summary>Alias of CheckReturn: a refund (no XmlEnum: it writes CheckReturn's code).</summary>
+		Refund = CheckReturn,
+
+		/// <summary>Alias of CheckReturn: a refund (no XmlEnum: it writes CheckReturn's code).</summary>
+		Delivery = CheckReturn,
+
+		/// <summary>Alias of CheckReturn (no XmlEnum: it writes CheckReturn's code).</summary>
+		Buy = CheckReturn,
+
+		/// <summary>Alias of ServiceDeposit: cash put into the drawer (no XmlEnum: it writes ServiceDeposit's code).</summary>
+		CashIn = ServiceDeposit,
+
+		/// <summary>Alias of ServiceIssue: cash taken out of the drawer (no XmlEnum: it writes ServiceIssue's code).</summary>
+		CashOut = ServiceIssue,
+
+		/// <summary>Alias of CheckStorno: cancellation of a check (no XmlEnum: it writes CheckStorno's code).</summary>
+		StornoBody = CheckStorno
 	}
 
 	public enum DocumentClass
@@ -41,7 +94,14 @@ namespace AltaLia.Prro.Documents.Enums
 		Check,
 
 		[XmlEnum("1")]
-		ZRep
+		ZRep,
+
+		/// <summary>Alias of ZRep (no XmlEnum: it writes ZRep's code).</summary>
+		Zreport = ZRep,
+
+		/// <summary>No class known (the default of server replies that omit it).</summary>
+		[XmlEnum("-1")]
+		UNDEFINED = -1
 	}
 
 	/// <summary>
@@ -56,6 +116,9 @@ namespace AltaLia.Prro.Documents.Enums
 		NewReportingDocument,
 
 		[XmlEnum("3")]
-		ClarifyingDocument
+		ClarifyingDocument,
+
+		/// <summary>Alias of ReportingDocument: an ordinary reporting document (no XmlEnum: it writes ReportingDocument's code).</summary>
+		No = ReportingDocument
 	}
 }

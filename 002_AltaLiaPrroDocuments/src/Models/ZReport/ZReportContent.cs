@@ -1,8 +1,9 @@
 using AltaLia.Prro.Documents.Interfaces;
-using Internal = AltaLia.Prro.Documents.Internal.Models;
 
 namespace AltaLia.Prro.Documents.Models.ZReport
 {
+    using Internal = AltaLia.Prro.Documents.Internal.Models;
+
     /// <summary>
     /// A daily closing report. Every section except Head may be null when it is absent from the
     /// input.

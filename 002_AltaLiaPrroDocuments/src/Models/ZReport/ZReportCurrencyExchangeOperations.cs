@@ -1,11 +1,11 @@
 using System.Collections.Generic;
-using Internal = AltaLia.Prro.Documents.Internal.Models;
 using AltaLia.Prro.Documents.Utils;
 using System.Linq;
 
-
 namespace AltaLia.Prro.Documents.Models.ZReport
 {
+    using Internal = AltaLia.Prro.Documents.Internal.Models;
+
     /// <summary>
     /// Currency exchange totals for the report period, with separate breakdowns per currency and
     /// per tax.

@@ -1,7 +1,7 @@
-using Internal = AltaLia.Prro.Documents.Internal.Models;
-
 namespace AltaLia.Prro.Documents.Models.ZReport
 {
+    using Internal = AltaLia.Prro.Documents.Internal.Models;
+
     /// <summary>
     /// Per-currency exchange turnover. Sums are split by foreign and national currency, and each
     /// operation type has a matching cancelled ("Storno") counterpart.

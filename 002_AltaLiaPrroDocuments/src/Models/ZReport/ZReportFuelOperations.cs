@@ -1,9 +1,10 @@
-using Internal = AltaLia.Prro.Documents.Internal.Models;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace AltaLia.Prro.Documents.Models.ZReport
 {
+    using Internal = AltaLia.Prro.Documents.Internal.Models;
+
     /// <summary>
     /// Fuel section of the report, holding per-product details and per-tank remains.
     /// </summary>

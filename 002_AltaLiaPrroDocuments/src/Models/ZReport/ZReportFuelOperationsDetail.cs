@@ -1,9 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using Internal = AltaLia.Prro.Documents.Internal.Models;
 
 namespace AltaLia.Prro.Documents.Models.ZReport
 {
+    using Internal = AltaLia.Prro.Documents.Internal.Models;
+
     /// <summary>
     /// Fuel turnover for one product. Volumes are in milliliters, so 12.5 liters is stored as
     /// 12500.

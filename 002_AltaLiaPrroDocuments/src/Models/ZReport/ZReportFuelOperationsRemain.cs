@@ -1,7 +1,7 @@
-using Internal = AltaLia.Prro.Documents.Internal.Models;
-
 namespace AltaLia.Prro.Documents.Models.ZReport
 {
+    using Internal = AltaLia.Prro.Documents.Internal.Models;
+
     /// <summary>
     /// Fuel left in one tank, column and faucet position. The identifiers are strings and pass
     /// through unchanged.

@@ -1,7 +1,7 @@
-using Internal = AltaLia.Prro.Documents.Internal.Models;
-
 namespace AltaLia.Prro.Documents.Models.ZReport
 {
+    using Internal = AltaLia.Prro.Documents.Internal.Models;
+
     /// <summary>
     /// A single payment method amount for a fuel detail.
     /// </summary>

@@ -4,10 +4,10 @@ using System.Xml.Serialization;
 using AltaLia.Prro.Documents.Enums;
 using AltaLia.Prro.Documents.Internal.Types;
 
-using Models = AltaLia.Prro.Documents.Models.Receipt;
-
 namespace AltaLia.Prro.Documents.Internal.Models.Receipt
 {
+    using Models = AltaLia.Prro.Documents.Models.Receipt;
+
     /// <summary>
     /// <para>Описание содержательной части кассового (товарного/товарно-транспортного, контрольного) чека</para>
     /// </summary>

@@ -1,10 +1,10 @@
 using System;
 using System.Xml.Serialization;
 
-using Models = AltaLia.Prro.Documents.Models.Receipt;
-
 namespace AltaLia.Prro.Documents.Internal.Models.Receipt
 {
+    using Models = AltaLia.Prro.Documents.Models.Receipt;
+
     /// <summary>
     /// <para>Информация по операции ломбарда</para>
     /// </summary>

@@ -5,10 +5,10 @@ using System.Xml.Serialization;
 using AltaLia.Prro.Documents.Internal.Types;
 using AltaLia.Prro.Documents.Interfaces;
 
-using Models = AltaLia.Prro.Documents.Models.Receipt;
-
 namespace AltaLia.Prro.Documents.Internal.Models.Receipt
 {
+    using Models = AltaLia.Prro.Documents.Models.Receipt;
+
     /// <summary>
     /// <para>Моделирует запись цепи платежей чека</para>
     /// </summary>

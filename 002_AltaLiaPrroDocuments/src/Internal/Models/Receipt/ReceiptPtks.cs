@@ -3,10 +3,10 @@ using System.Xml.Serialization;
 
 using AltaLia.Prro.Documents.Internal.Types;
 
-using Models = AltaLia.Prro.Documents.Models.Receipt;
-
 namespace AltaLia.Prro.Documents.Internal.Models.Receipt
 {
+    using Models = AltaLia.Prro.Documents.Models.Receipt;
+
     /// <summary>
     /// <para>Информация о ПТКС</para>
     /// </summary>

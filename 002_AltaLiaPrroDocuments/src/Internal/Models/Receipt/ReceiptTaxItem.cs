@@ -4,10 +4,10 @@ using System.Xml.Serialization;
 using AltaLia.Prro.Documents.Internal.Types;
 using AltaLia.Prro.Documents.Interfaces;
 
-using Models = AltaLia.Prro.Documents.Models.Receipt;
-
 namespace AltaLia.Prro.Documents.Internal.Models.Receipt
 {
+    using Models = AltaLia.Prro.Documents.Models.Receipt;
+
     /// <summary>
     /// <para>Моделирует запись налоговой информации по товару/услуге чека</para>
     /// </summary>

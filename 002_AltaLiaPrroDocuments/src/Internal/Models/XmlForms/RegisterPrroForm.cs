@@ -1,8 +1,6 @@
 using AltaLia.Prro.Documents.Enums;
 using AltaLia.Prro.Documents.Internal.Models.XmlForms.Body;
 using AltaLia.Prro.Documents.Models.XmlForms;
-using AltaLia.Prro.Documents.Models.XmlForms.Request;
-using AltaLia.Prro.Documents.Models.XmlForms.Response;
 using System.Xml.Serialization;
 
 namespace AltaLia.Prro.Documents.Internal.Models.XmlForms
