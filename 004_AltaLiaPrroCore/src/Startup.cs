@@ -57,7 +57,7 @@ namespace AltaLia.Prro.Core
             services.AddTransient<IProgramRegistrar, ProgramRegistrar>();
             services.AddTransient<ILoggerService, LoggerService>();
 
-            services.AddTransient<GateSoap, GateSoapClient>();
+            services.AddTransient<GateSoap>(_ => new GateSoapClient(GateSoapClient.EndpointConfiguration.GateSoap, config.GateServerUrl));
             services.AddTransient<IServiceDocumentBuilder, ServiceDocumentBuilder>();
         }
 
@@ -123,6 +123,7 @@ namespace AltaLia.Prro.Core
                 SingleOfflineReceiptsMaxCount = 2000,
                 MonthlyOfflineMaxTime = TimeSpan.FromHours(168),
                 KATOTTGServerUrl = "https://directory.org.ua/",
+                GateServerUrl = "http://soap.tax.gov.ua/WebSrvGate/gate.asmx",
                 UseGZip = true
             };
         }

@@ -13,7 +13,6 @@ using AltaLia.Prro.Core.HttpClient.Interfaces;
 using AltaLia.Prro.Core.Interfaces.Db;
 using AltaLia.Prro.Core.Services;
 using AltaLia.Prro.Documents.Enums;
-using AltaLia.Prro.Documents.Internal.Models.Xml;
 using AltaLia.Prro.Documents.Models.Receipt;
 using AltaLia.Prro.Dto.PrroInfo;
 using AltaLia.Prro.Dto.PrroState;
@@ -77,7 +76,7 @@ namespace AltaLia.Prro.Core.Command
             {
                 if (_signaturer == null)
                 {
-                    throw new ArgumentNullException(nameof(Signaturer), $"Use {nameof(SetSignaturer)} first");
+                    throw new ArgumentNullException(nameof(Signaturer), $"Use {nameof(IProgramRegistrar.Login)} first");
                 }
 
                 return _signaturer;
@@ -92,7 +91,7 @@ namespace AltaLia.Prro.Core.Command
             {
                 if (_businessUnit == null)
                 {
-                    throw new ArgumentNullException(nameof(BusinessUnit), $"Use {nameof(SetBusinessUnit)} first");
+                    throw new ArgumentNullException(nameof(BusinessUnit), $"Use {nameof(IProgramRegistrar.SetBusinessUnit)} first");
                 }
 
                 return _businessUnit;
@@ -107,7 +106,7 @@ namespace AltaLia.Prro.Core.Command
             {
                 if (_prroInfo == null)
                 {
-                    throw new ArgumentNullException(nameof(PrroInfo), $"Use {nameof(SetPrroInfo)} first");
+                    throw new ArgumentNullException(nameof(PrroInfo), $"Use {nameof(IProgramRegistrar.SetProgramRegistrarInformation)} first");
                 }
 
                 return _prroInfo;

@@ -12,7 +12,6 @@ using AltaLia.Prro.Core.Models;
 using AltaLia.Prro.Core.Enums;
 using AltaLia.Prro.Core.HttpClient.Interfaces;
 using AltaLia.Prro.Core.HttpClient.Instances;
-using AltaLia.Prro.Core.HttpClient.Response;
 using AltaLia.Prro.Core.Interfaces.Db;
 using AltaLia.Prro.Core.Services;
 using AltaLia.Prro.Core.Utils;
@@ -41,6 +40,7 @@ using AltaLia.Prro.Dto.PrroState;
 using AltaLia.Prro.Dto.Receipt;
 using AltaLia.Prro.Dto.Shift;
 using Newtonsoft.Json;
+using ShiftState = AltaLia.Prro.Dto.Enums.ShiftState;
 
 namespace AltaLia.Prro.Core.Command
 {

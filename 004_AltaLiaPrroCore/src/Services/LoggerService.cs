@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Logging;
-using AltaLia.Prro.Core.Contracts.Services;
 using AltaLia.Prro.Core.Utils;
 using System;
 

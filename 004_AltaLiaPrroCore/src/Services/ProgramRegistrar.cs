@@ -9,11 +9,9 @@ using AltaLia.EuSignCpWrapper;
 using AltaLia.EuSignCpWrapper.Entities.Interfaces;
 using AltaLia.EuSignCpWrapper.Entities.Models;
 using AltaLia.Prro.Core.Command;
-using AltaLia.Prro.Core.Components.Providers;
 using AltaLia.Prro.Core.Enums;
 using AltaLia.Prro.Core.Exceptions;
 using AltaLia.Prro.Core.HttpClient.Interfaces;
-using AltaLia.Prro.Core.HostedServices;
 using AltaLia.Prro.Core.Models;
 using AltaLia.Prro.Core.Models.Internal;
 using AltaLia.Prro.Core.Models.PeriodicReport;
@@ -36,6 +34,7 @@ using AltaLia.Prro.Dto.PrroInfo;
 using AltaLia.Prro.Dto.PrroState;
 using AltaLia.Prro.Dto.Receipt;
 using AltaLia.Prro.Dto.Shift;
+using ShiftState = AltaLia.Prro.Dto.Enums.ShiftState;
 
 namespace AltaLia.Prro.Core.Services
 {
@@ -158,7 +157,7 @@ namespace AltaLia.Prro.Core.Services
 
 
                 await _storageService.SaveReceipt(receiptParameters);
-                if (ticket.ReceiptInitiator != null && ticket.ReceiptInitiator.Head.DocumentType ==
+                if (ticket.ReceiptInitiator != null && ((ReceiptHead)ticket.ReceiptInitiator.Head).DocumentType ==
                     DocumentType.OpenShift)
                 {
                     CurrentShift = receiptParameters.Shift;
@@ -1345,7 +1344,7 @@ namespace AltaLia.Prro.Core.Services
 
                     await _storageService.SaveReceipt(receiptParameters);
                     if (ticket.ReceiptInitiator is not null &&
-                        ticket.ReceiptInitiator.Head.DocumentType == DocumentType.OpenShift)
+                        ((ReceiptHead)ticket.ReceiptInitiator.Head).DocumentType == DocumentType.OpenShift)
                     {
                         CurrentShift = receiptParameters.Shift;
                     }

@@ -1,13 +1,8 @@
-using AltaLia.EuSignCpWrapper.Entities.PrivateKey;
-using AltaLia.EuSignCpWrapper.Interfaces;
-using AltaLia.Prro.Core.Extensions;
 using AltaLia.Prro.Core.HttpClient.Interfaces;
 using AltaLia.Prro.Core.Interfaces.Db;
 using AltaLia.Prro.Core.Models.Internal;
 using AltaLia.Prro.Core.Utils;
 using AltaLia.Prro.Dto;
-using AltaLia.Prro.Dto.Cache;
-using AltaLia.Prro.Dto.Config;
 using AltaLia.Prro.Dto.Enums;
 using AltaLia.Prro.Dto.Exceptions;
 using AltaLia.Prro.Dto.PrivateKey;
@@ -85,10 +80,10 @@ namespace AltaLia.Prro.Core.Services
 
             var isShiftChanged = false;
             string canceledReceiptFiscalNumber = null;
-            // The type is derived from the receipt initiator only, so a Z-report reaches the
-            // switch with whatever type that method returns for a missing receipt.
-            var documentType =
-                SaveReceiptUtils.GetReceiptType(parameters.Ticket.ReceiptInitiator);
+            // The type is derived from the receipt initiator; a ticket without one is a Z report.
+            var documentType = parameters.Ticket.ReceiptInitiator == null
+                ? XmlEntityType.ZReport
+                : SaveReceiptUtils.GetReceiptType(parameters.Ticket.ReceiptInitiator);
             switch (documentType)
             {
                 case XmlEntityType.ShiftOpened:
@@ -115,7 +110,7 @@ namespace AltaLia.Prro.Core.Services
                     {
                         if (parameters.Ticket.ReceiptInitiator != null)
                             canceledReceiptFiscalNumber =
-                                parameters.Ticket.ReceiptInitiator?.Head.StornoNumber;
+                                ((Documents.Models.Receipt.ReceiptHead)parameters.Ticket.ReceiptInitiator.Head).StornoNumber;
                         break;
                     }
             }

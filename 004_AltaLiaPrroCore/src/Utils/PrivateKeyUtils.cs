@@ -1,7 +1,6 @@
 using AltaLia.EuSignCpWrapper;
 using AltaLia.EuSignCpWrapper.Entities.Interfaces;
 using AltaLia.EuSignCpWrapper.Entities.Models;
-using AltaLia.Prro.Documents.Interfaces.Models.Configuration;
 using AltaLia.Prro.Documents.Models.Configuration;
 using System.Collections.Generic;
 using System.Linq;

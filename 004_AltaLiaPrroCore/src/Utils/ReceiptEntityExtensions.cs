@@ -3,7 +3,6 @@ using AltaLia.Prro.Documents.Interfaces;
 using AltaLia.Prro.Dto.Enums;
 using AltaLia.Prro.Documents.Internal.Models.Receipt;
 using AltaLia.Prro.Dto.Receipt;
-using AltaLia.Prro.Documents.Executable.ViewModels.Receipt;
 using AltaLia.Prro.Documents.Utils;
 using AltaLia.Prro.Documents.Internal.Models.ZReport;
 

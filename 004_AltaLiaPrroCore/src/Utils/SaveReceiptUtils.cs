@@ -11,7 +11,7 @@ namespace AltaLia.Prro.Core.Utils
         /// Maps a receipt to the stored document kind; a null receipt gives Other rather than
         /// throwing.
         /// </summary>
-        public static XmlEntityType GetReceiptType(ReceiptBase receipt)
+        public static XmlEntityType GetReceiptType(this ReceiptBase receipt)
         {
             if (receipt == null)
             {
@@ -34,13 +34,25 @@ namespace AltaLia.Prro.Core.Utils
                     return XmlEntityType.ErrorPosRegister;
                 case DocumentType.PaymentExpenses:
                     return XmlEntityType.PaymentExpenses;
+                case DocumentType.OpenShift:
+                    return XmlEntityType.ShiftOpened;
+                case DocumentType.StopCheckbox:
+                    return XmlEntityType.ShiftClosed;
+                case DocumentType.StartOfflineSession:
+                    return XmlEntityType.StartOfflineSession;
+                case DocumentType.StopOfflineSession:
+                    return XmlEntityType.StopOfflineSession;
                 default:
-                    // Subtypes outside the six listed raise an ArgumentException that names the
+                    // Subtypes outside those listed raise an ArgumentException that names the
                     // receipt parameter.
                     return head.DocumentSubType switch
                     {
                         CheckDocumentSubType.Receipt => XmlEntityType.CashReceipt,
                         CheckDocumentSubType.Delivery => XmlEntityType.CashDelivery,
+                        CheckDocumentSubType.CashIn => XmlEntityType.ServiceInput,
+                        CheckDocumentSubType.CashOut => XmlEntityType.ServiceOutput,
+                        CheckDocumentSubType.CashWithdrawal => XmlEntityType.CashWithdrawal,
+                        CheckDocumentSubType.StornoBody => XmlEntityType.CancelPayment,
                         CheckDocumentSubType.Conversion => XmlEntityType.CurrencyConversion,
                         CheckDocumentSubType.Corrective => XmlEntityType.CorrectReceipt,
                         CheckDocumentSubType.Declaration => XmlEntityType.CashDeclarationReceipt,

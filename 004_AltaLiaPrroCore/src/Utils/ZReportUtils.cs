@@ -16,7 +16,7 @@ namespace AltaLia.Prro.Core.Utils
         /// Overwrites the report sections from the shift totals; null totals are treated as empty,
         /// so only the body is replaced.
         /// </summary>
-        public static void FillZReportWithShiftTotals(ZReportContent report, ShiftTotals shiftTotals)
+        public static void FillZReportWithShiftTotals(this ZReportContent report, ShiftTotals shiftTotals)
         {
             if (shiftTotals == null)
             {
@@ -239,7 +239,7 @@ namespace AltaLia.Prro.Core.Utils
                     model.Taxes.Add(new ShiftTotalsDetailsTax
                     {
                         Letter = taxItem.Letter,
-                        Type = taxItem.Type,
+                        Type = (int)taxItem.Type,
                         Name = taxItem.Name,
                         Percent = taxItem.Percent,
                         Sign = taxItem.Sign,
@@ -279,7 +279,7 @@ namespace AltaLia.Prro.Core.Utils
                     {
                         model.PayForms.Add(new ShiftTotalsDetailsPayForm
                         {
-                            Code = payFormItem.Code,
+                            Code = (int)payFormItem.Code,
                             Name = payFormItem.Name,
                             Sum = payFormItem.Sum
                         });
