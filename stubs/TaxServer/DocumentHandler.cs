@@ -144,7 +144,7 @@ namespace TaxServer
                 }
 
                 CheckOrderNumber(register, document.Head.OrderNumber == register.NextLocalNum, document);
-                Apply(register, document, (_state.NextFiscalNumber).ToString());
+                Apply(register, document, _state.NextFiscalNumber.ToString());
                 _state.NextFiscalNumber++;
 
                 var ticket = new TicketResponse
@@ -163,12 +163,15 @@ namespace TaxServer
 
         /// <summary>
         /// Checks an offline document against the register's session (fiscal number
-        /// "session.local.control", ORDERNUM, control number, PREVDOCHASH) and registers it.
-        /// Returns true when it closed the session (a new one is then reserved).
+        /// "session.local.control" with the next offline local number, ORDERNUM, control number,
+        /// PREVDOCHASH) and registers it. A stop document may skip numbers (the client's manual
+        /// stop uses its own counters). Returns true when it closed the session (a new one is then
+        /// reserved).
         /// </summary>
         public bool ApplyOffline(Register register, FiscalDocument document)
         {
             var start = document.Is(DocumentType.StartOfflineSession);
+            var stop = document.Is(DocumentType.StopOfflineSession);
             var session = register.Session ?? new OfflineSession { Id = register.ReservedSessionId, Seed = register.ReservedSeed, NextLocalNum = 1, First = document.Time };
             var parts = document.Head.FiscalNumber?.Split('.');
             if (!document.Head.Offline || parts?.Length != 3)
@@ -176,14 +179,16 @@ namespace TaxServer
                 throw new TaxError(ErrorCode.PackageValidationError, $"Документ {document.Head.OrderNumber} не є офлайн документом");
             }
 
-            if (start == (register.Session != null) || parts[0] != session.Id.ToString() || parts[1] != session.NextLocalNum.ToString())
+            if (start == (register.Session != null) || parts[0] != session.Id.ToString() || !long.TryParse(parts[1], out var localNumber)
+                || localNumber != session.NextLocalNum && !(stop && localNumber > session.NextLocalNum))
             {
                 throw new TaxError(ErrorCode.PackageValidationError,
                     $"Невірний фіскальний номер {document.Head.FiscalNumber}, очікується {session.Id}.{session.NextLocalNum}.* ({(start ? "старт" : "документ")} офлайн сесії)");
             }
 
             var orderNumber = document.Head.OrderNumber;
-            CheckOrderNumber(register, orderNumber == register.NextLocalNum || start && orderNumber == register.NextLocalNum + 1, document);
+            CheckOrderNumber(register, orderNumber == register.NextLocalNum || start && orderNumber == register.NextLocalNum + 1
+                                       || stop && orderNumber > register.NextLocalNum, document);
             if (parts[2] != ControlNumber(session.Seed, document).ToString())
             {
                 throw new TaxError(ErrorCode.PackageValidationError, $"Невірний контрольний номер у фіскальному номері {document.Head.FiscalNumber}");
@@ -205,11 +210,11 @@ namespace TaxServer
                 }
             }
 
-            session.NextLocalNum++;
+            session.NextLocalNum = localNumber + 1;
             session.LastHash = Convert.ToHexStringLower(SHA256.HashData(document.Signed));
             session.Last = document.Time;
             register.Session = session;
-            if (!document.Is(DocumentType.StopOfflineSession))
+            if (!stop)
             {
                 return false;
             }

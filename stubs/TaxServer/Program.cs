@@ -29,6 +29,7 @@ namespace TaxServer
         public static WebApplication Build(string[] args, string dataFile = null, FiscalState state = null)
         {
             var builder = WebApplication.CreateBuilder(new WebApplicationOptions { Args = args, ContentRootPath = AppContext.BaseDirectory });
+            builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
             var file = dataFile ?? builder.Configuration["TaxServer:DataFile"] ?? Path.Combine(AppContext.BaseDirectory, "Data", "objects.json");
             builder.Services.AddSingleton(state ?? new FiscalState(file));
             builder.Services.AddSingleton<DocumentHandler>();
