@@ -126,7 +126,9 @@ namespace TaxServer.Gate
         }
 
         /// <summary>
-        /// The gate processes the registration forms F1316604 (PRRO) and F1391802 (cashiers).
+        /// The gate processes the registration forms F1316604 (PRRO) and F1391802 (cashiers) whose head
+        /// numbers the document from 1 (C_DOC_CNT) and names the tax office of its region and district
+        /// (C_STI_ORIG = C_REG and C_RAJ, two digits each).
         /// </summary>
         private static bool CheckReport(XDocument xml, out string reason)
         {
@@ -142,12 +144,25 @@ namespace TaxServer.Gate
             {
                 reason = $"Невідомий документ {form}";
             }
+            else if (Number(head, "C_DOC_CNT") < 1)
+            {
+                reason = "Невірний номер документа в періоді (C_DOC_CNT)";
+            }
+            else if (Number(head, "C_STI_ORIG") != Number(head, "C_REG") * 100 + Number(head, "C_RAJ"))
+            {
+                reason = "Код ДПІ (C_STI_ORIG) не відповідає C_REG і C_RAJ";
+            }
             else
             {
                 reason = null;
             }
 
             return reason == null;
+        }
+
+        private static int Number(XElement head, string name)
+        {
+            return int.TryParse((string)head.Element(name), out var number) ? number : -1;
         }
 
         /// <summary>

@@ -27,7 +27,7 @@ namespace AltaLia.Prro.Documents.Internal.Models.XmlForms
     public RegisterCashierForm(CreateCashierForm createCashierForm) : base("F1391802.XSD")
     {
       // ReportingDate fills both month and year, each type taking its own part; the recipient code
-      // joins region and district codes as text.
+      // joins the two-digit region and district codes as text.
       var head = new TaxReportHead<XmlDocumentCode>
       {
         TIN = createCashierForm.TaxNumber,
@@ -44,7 +44,7 @@ namespace AltaLia.Prro.Documents.Internal.Models.XmlForms
         ReportingYear = createCashierForm.ReportingDate,
         Version = XmlDocumentVersion.RegisterCashier,
         SoftwareSignature = null,
-        RecipientCode = $"{createCashierForm.RegionCode}{createCashierForm.DistrictCode}"
+        RecipientCode = $"{createCashierForm.RegionCode:00}{createCashierForm.DistrictCode:00}"
       };
 
       Head = head;

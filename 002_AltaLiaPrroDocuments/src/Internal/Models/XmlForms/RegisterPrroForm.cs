@@ -40,7 +40,7 @@ namespace AltaLia.Prro.Documents.Internal.Models.XmlForms
         DocumentStan = createPrroForm.DocumentStan,
         RegionCode = createPrroForm.RegionCode,
         DistrictCode = createPrroForm.DistrictCode,
-        RecipientCode = $"{createPrroForm.RegionCode}{createPrroForm.DistrictCode}",
+        RecipientCode = $"{createPrroForm.RegionCode:00}{createPrroForm.DistrictCode:00}",
       };
 
       Head = head;

@@ -46,7 +46,7 @@ namespace AltaLia.Prro.Documents.Internal.Models.XmlForms
     public ReportingYear ReportingYear { set; get; }
 
     /// <summary>
-    /// Built by joining region and district codes into one string.
+    /// Built by joining the two-digit region and district codes into one four-digit string.
     /// </summary>
     [XmlElement("C_STI_ORIG")]
     public DpiCode RecipientCode { set; get; }
