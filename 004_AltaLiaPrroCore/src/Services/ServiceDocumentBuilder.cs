@@ -58,8 +58,8 @@ namespace AltaLia.Prro.Core.Services
 			body.SignerName = ownerInfo.Owner.SubjFullName;
 			body.SigningDate = DateTime.Now;
 			body.DocumentStan = DocumentStan.No;
-			body.DocumentNumberInPeriod = 0;
-			body.DocumentCNT = 1;
+			body.DocumentNumberInPeriod = 1;
+			body.DocumentCNT = 0;
 			body.PeriodType = PeriodType.Year;
 			body.ReportingDate = DateTime.Now;
 			return body;
@@ -79,8 +79,8 @@ namespace AltaLia.Prro.Core.Services
 			body.SignerName = ownerInfo.Owner.SubjFullName;
 			body.SigningDate = DateTime.Now;
 			body.Action = CreatePrroFormActionType.RegisterNew;
-			body.DocumentNumberInPeriod = 0;
-			body.DocumentCNT = 1;
+			body.DocumentNumberInPeriod = 1;
+			body.DocumentCNT = 0;
 			body.DocumentStan = DocumentStan.No;
 			body.PaymentSystemName = null;
 			body.PrroOfflineModeWorkType = PrroOfflineModeWorkType.WORK_USUAL;

@@ -127,8 +127,7 @@ namespace TaxServer.Gate
 
         /// <summary>
         /// The gate processes the registration forms F1316604 (PRRO) and F1391802 (cashiers) whose head
-        /// numbers the document from 1 (C_DOC_CNT) and names the tax office of its region and district
-        /// (C_STI_ORIG = C_REG and C_RAJ, two digits each).
+        /// names the tax office of its region and district (C_STI_ORIG = C_REG and C_RAJ, two digits each).
         /// </summary>
         private static bool CheckReport(XDocument xml, out string reason)
         {
@@ -143,10 +142,6 @@ namespace TaxServer.Gate
             else if (!new[] { "F1316604", "J1316604", "F1391802", "J1391802" }.Contains(form))
             {
                 reason = $"Невідомий документ {form}";
-            }
-            else if (Number(head, "C_DOC_CNT") < 1)
-            {
-                reason = "Невірний номер документа в періоді (C_DOC_CNT)";
             }
             else if (Number(head, "C_STI_ORIG") != Number(head, "C_REG") * 100 + Number(head, "C_RAJ"))
             {

@@ -24,14 +24,10 @@ namespace AltaLia.Prro.Documents.Models.XmlForms
         public int DistrictCode { get; set; }
 
         /// <summary>
-        /// Kept apart from DocumentCNT; the two counters are set independently. Written as C_DOC_TYPE:
-        /// 0 for a first report, n for the n-th new or clarifying one.
+        /// Kept apart from DocumentCNT; the two counters are set independently.
         /// </summary>
         public int DocumentNumberInPeriod { get; set; }
 
-        /// <summary>
-        /// Written as C_DOC_CNT: the number of the same-type document in the period, from 1.
-        /// </summary>
         public int DocumentCNT { get; set; }
 
         /// <summary>

@@ -15,7 +15,7 @@ namespace AltaLia.Prro.Documents
         /// The form's file name, made from its head: C_REG(2) C_RAJ(2) TIN(10) C_DOC(3) C_DOC_SUB(3)
         /// C_DOC_VER(2) C_DOC_STAN(1) C_DOC_TYPE(2) C_DOC_CNT(7) PERIOD_TYPE(1) PERIOD_MONTH(2)
         /// PERIOD_YEAR(4) C_STI_ORIG(4), numbers zero-padded, then ".XML"; e.g.
-        /// 26591234567890J1316604100000000151220252659.XML.
+        /// 26591234567890J1316604101000000151220252659.XML.
         /// </summary>
         public static string GetFileName<TCodeType>(this TaxReportHead<TCodeType> head)
         {
