@@ -211,7 +211,7 @@ namespace AltaLia.Prro.Core.Services
         /// </summary>
         private async Task<bool> UpdateZReportIfNeeded(ReceiptEntity receipt)
         {            
-            if (receipt.Type == XmlEntityType.CashWithdrawal || receipt.Type == XmlEntityType.CashDeposit
+            if (receipt.Type == XmlEntityType.ServiceOutput || receipt.Type == XmlEntityType.CashDeposit
                 || receipt.Type == XmlEntityType.Refund || receipt.Type == XmlEntityType.Sales)
             {
                 var result = await UpdateZReportIfNeeded(receipt.ShiftId);
@@ -244,14 +244,14 @@ namespace AltaLia.Prro.Core.Services
                         ZReportUtils.FillReceipt(ref refund, eachReceipt);
                     }
 
-                    if (eachReceipt.Type == XmlEntityType.CashWithdrawal)
+                    if (eachReceipt.Type == XmlEntityType.CashDeposit)
                     {
-                        // Withdrawals are summed into moneyPlacement, which becomes ServiceInput,
-                        // and deposits go into moneyWithdrawal, which becomes ServiceOutput.
+                        // Cash in is summed into moneyPlacement, which becomes ServiceInput, and
+                        // cash out into moneyWithdrawal, which becomes ServiceOutput.
                         ZReportUtils.FillCashReceipt(ref moneyPlacement, eachReceipt);
                     }
 
-                    if (eachReceipt.Type == XmlEntityType.CashDeposit)
+                    if (eachReceipt.Type == XmlEntityType.ServiceOutput)
                     {
                         ZReportUtils.FillCashReceipt(ref moneyWithdrawal, eachReceipt);
                     }
@@ -281,7 +281,7 @@ namespace AltaLia.Prro.Core.Services
             _logger.LogDebug("Перерахунок z-звіту");
             _logger.LogDebug("Отримання чеків за зміну");
 
-            var receiptsByShift = _receiptEntitesExtended.Where(r => r.Receipt.ShiftId == shiftId).Select(r => r.Receipt).ToList() ?? new List<ReceiptEntity>();
+            var receiptsByShift = _receiptEntitesExtended.Where(r => !r.IsDeleted && r.Receipt.ShiftId == shiftId).Select(r => r.Receipt).ToList() ?? new List<ReceiptEntity>();
             
             _logger.LogDebug("Отрмання звіту");
 
@@ -337,8 +337,8 @@ namespace AltaLia.Prro.Core.Services
                     internalReceiptZReportContent.Head.Date.ToString(), internalReceiptZReportContent.Head.Time.ToString(), null, orderNumber, previousDocumentHash);
             }
 
-            // OrderNumber is set here from the online counter, but UpdateReceiptNumber later
-            // overwrites the entity's OrderNumber with the local number.
+            // OrderNumber (ORDERNUM) is set here from the online counter; UpdateReceiptNumber
+            // stores the same number in the entity's OrderNumber.
             receipt.Head.OrderNumber = orderNumber;
             // Offline fiscal number format is "session.local.control". For example, session 42,
             // local number 7 and control 6789 give "42.7.6789".
@@ -517,7 +517,8 @@ namespace AltaLia.Prro.Core.Services
         }
 
         /// <summary>
-        /// Renumbers every non-deleted, not-uploaded receipt in creation order, with OrderNumber
+        /// Renumbers every non-deleted, not-uploaded receipt in creation order to the second (the
+        /// precision of a document's own time, which UpdateReceipt takes), with OrderNumber
         /// breaking ties. It rebuilds the hash chain, rewrites refund references, re-signs each
         /// document and replaces the in-memory list with the re-signed set. Deleted and uploaded
         /// entries are dropped from memory by that replacement.
@@ -528,7 +529,7 @@ namespace AltaLia.Prro.Core.Services
                 .Where(r => !r.IsDeleted)
                 .Select(r => r.Receipt)
                 .Where(r => !r.Uploaded)
-                .OrderBy(r => r.CreatedAt)
+                .OrderBy(r => r.CreatedAt.AddTicks(-(r.CreatedAt.Ticks % TimeSpan.TicksPerSecond)))
                 .ThenBy(r => r.OrderNumber)
                 .ToList();
 
@@ -621,9 +622,9 @@ namespace AltaLia.Prro.Core.Services
                     receiptEntity.SignedXml = _library.Sign(Enc.GetBytes(xml), SignContainerType.Pkcs7InternalAttached);
                     receiptEntity.Hash = HashUtils.GenerateHash(receiptEntity.SignedXml);
                     _logger.LogDebug("Хеш документа " + receiptEntity.Hash);
-                    // The entity's OrderNumber gets the offline local number, not orderNumber.
+                    // The entity's OrderNumber is the document's ORDERNUM, as everywhere else.
                     // Both counters advance by one per document.
-                    receiptEntity.OrderNumber = localNumber;
+                    receiptEntity.OrderNumber = orderNumber;
                     result.Add(receiptEntity);
                     localNumber++;
                     orderNumber++;
