@@ -72,7 +72,9 @@ namespace TaxServer
                 case "CheckExt":
                 case "ZRepExt":
                     var owner = Register(request, "RegistrarNumFiscal", signer);
-                    var found = owner.Documents.FirstOrDefault(d => d.Info.NumFiscal == request.Value<string>("NumFiscal"));
+                    // CheckExt finds only checks, ZRepExt only Z reports.
+                    var docClass = command == "ZRepExt" ? DocumentClass.ZRep : DocumentClass.Check;
+                    var found = owner.Documents.FirstOrDefault(d => d.Info.NumFiscal == request.Value<string>("NumFiscal") && d.Info.DocClass == docClass);
                     return found == null
                         ? new ReceiptExtInfo { UniqueId = uid, ResultCode = ErrorCode.InvalidQueryParameter, ResultText = "Документ не знайдено" }
                         : new ReceiptExtInfo { UniqueId = uid, ResultCode = ErrorCode.Ok, Base64Data = Convert.ToBase64String(found.Signed) };

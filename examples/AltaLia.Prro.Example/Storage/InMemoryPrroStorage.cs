@@ -134,6 +134,7 @@ namespace AltaLia.Prro.Example.Storage
                 .Where(s => s.PrroFiscalNumber == prroFiscalNumber &&
                             (isTestingMode == null || s.Shift.IsTestingMode == isTestingMode.Value))
                 .OrderBy(s => s.Shift.OpenedAt)
+                .ThenBy(s => s.Shift.ShiftId)
                 .LastOrDefault()?.Shift));
 
         /// <inheritdoc />
