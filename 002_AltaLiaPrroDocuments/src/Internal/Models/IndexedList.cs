@@ -30,8 +30,9 @@ namespace AltaLia.Prro.Documents.Internal.Models
         }
 
         /// <summary>
-        /// Takes the items of a list and numbers their Index from 1; null stays null.
+        /// Takes the items of a list and numbers their Index from 1; a null or empty list gives null,
+        /// so an empty table writes no element (as one read back from XML, where it comes as empty).
         /// </summary>
-        public static implicit operator IndexedList<T>(List<T> items) => items == null ? null : new IndexedList<T>(items);
+        public static implicit operator IndexedList<T>(List<T> items) => items == null || items.Count == 0 ? null : new IndexedList<T>(items);
     }
 }

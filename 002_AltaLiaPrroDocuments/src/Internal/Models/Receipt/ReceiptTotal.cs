@@ -67,28 +67,29 @@ namespace AltaLia.Prro.Documents.Internal.Models.Receipt
 		public LimitedString128 PrepaymentFiscalNumber { get; set; }
 
 		/// <summary>
-		/// Maps to the public view model. Each Decimal2 becomes a decimal through FormattedDecimal,
-		/// and the prepayment number becomes a string through LimitedString. UsageType and the two
-		/// enums are copied unchanged, so null stays null.
+		/// Maps to the public view model. Each Decimal2 becomes a decimal through FormattedDecimal
+		/// (a nullable one stays null when its element is absent), and the prepayment number becomes
+		/// a string through LimitedString. UsageType and the two enums are copied unchanged, so null
+		/// stays null.
 		/// </summary>
 		public ViewModelsNs.ReceiptTotal ToViewModel()
 		{
 			return new ViewModelsNs.ReceiptTotal
 			{
 				TotalSum = (decimal)(FormattedDecimal)TotalSum,
-				PawnshopSumIssued = (decimal)(FormattedDecimal)PawnshopSumIssued,
-				PawnshopSumReceived = (decimal)(FormattedDecimal)PawnshopSumReceived,
-				RoundSum = (decimal)(FormattedDecimal)RoundSum,
-				NoRoundSum = (decimal)(FormattedDecimal)NoRoundSum,
-				NoTaxSum = (decimal)(FormattedDecimal)NoTaxSum,
+				PawnshopSumIssued = (decimal?)(FormattedDecimal)PawnshopSumIssued,
+				PawnshopSumReceived = (decimal?)(FormattedDecimal)PawnshopSumReceived,
+				RoundSum = (decimal?)(FormattedDecimal)RoundSum,
+				NoRoundSum = (decimal?)(FormattedDecimal)NoRoundSum,
+				NoTaxSum = (decimal?)(FormattedDecimal)NoTaxSum,
 				Commission = (decimal)(FormattedDecimal)Commission,
 				UsageType = UsageType,
-				SubCheck = (decimal)(FormattedDecimal)SubCheck,
+				SubCheck = (decimal?)(FormattedDecimal)SubCheck,
 				DiscountType = DiscountType,
-				DiscountPercent = (decimal)(FormattedDecimal)DiscountPercent,
+				DiscountPercent = (decimal?)(FormattedDecimal)DiscountPercent,
 				DiscountSum = (decimal)(FormattedDecimal)DiscountSum,
-				PartPaySum = (decimal)(FormattedDecimal)PartPaySum,
-				PartPayPercent = (decimal)(FormattedDecimal)PartPayPercent,
+				PartPaySum = (decimal?)(FormattedDecimal)PartPaySum,
+				PartPayPercent = (decimal?)(FormattedDecimal)PartPayPercent,
 				PartPayType = PartPayType,
 				PrepaymentFiscalNumber = (string)(LimitedString)PrepaymentFiscalNumber,
 			};
