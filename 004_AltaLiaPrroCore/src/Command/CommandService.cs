@@ -381,10 +381,10 @@ namespace AltaLia.Prro.Core.Command
                 PrroState.OfflineSupported = false;
             }
 
-            // The computed durations are kept in memory only. PrroState is not saved to storage
-            // here.
+            // The session duration is kept in memory only. PrroState is not saved to storage
+            // here. The monthly duration stays the server's (the sessions before this one), so
+            // the next check does not add this session to it once more.
             PrroState.OfflineSessionDuration = offlineSessionDurationMinutes;
-            PrroState.OfflineSessionsMonthlyDuration = offlineSessionsMonthlyDuration;
 
             return PrroState.OfflineSupported;
         }
@@ -603,9 +603,10 @@ namespace AltaLia.Prro.Core.Command
 
             var offlinePacketsResponse = await ProcessCommand<string>(command);
 
+            OfflinePacketsResponse response;
             try
             {
-                JsonConvert.DeserializeObject<OfflinePacketsResponse>(offlinePacketsResponse);
+                response = JsonConvert.DeserializeObject<OfflinePacketsResponse>(offlinePacketsResponse);
             }
             catch (Exception e)
             {
@@ -614,6 +615,13 @@ namespace AltaLia.Prro.Core.Command
                     $"ManualCreateStopOfflineSession got not expected response \"{offlinePacketsResponse}\". " +
                     $"See inner exception.", e);
             }
+
+            // The closed session is done: the next offline document starts the new one, as after
+            // a packet holding the stop document.
+            PrroState.OfflineSessionId = response.OfflineSessionId;
+            PrroState.OfflineSeed = response.OfflineSeed;
+            PrroState.OfflineNextLocalNumber = 1;
+            await _prroStorage.SaveOrUpdatePrroState(PrroState);
         }
 
         /// <summary>
