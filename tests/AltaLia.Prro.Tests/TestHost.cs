@@ -114,7 +114,10 @@ namespace AltaLia.Prro.Tests
             };
             services.AddPrroCore<InMemoryPrroStorage, InMemoryDocumentStorage>(configure);
             services.AddSupport<InMemorySupportStorage>(configure);
-            return new TestHost(services.BuildServiceProvider());
+            var host = new TestHost(services.BuildServiceProvider());
+            // A test before may have left the shared watcher offline.
+            await OfflineModeWatcher.GetCurrentState();
+            return host;
         }
 
         /// <summary>
