@@ -56,6 +56,29 @@ namespace AltaLia.Prro.Tests
         }
 
         [Fact]
+        public async Task ServerOutageBeforeTheShift_OpensTheShiftOffline()
+        {
+            await using var host = await TestHost.Create();
+            var register = TestServer.NextRegister();
+            var registrar = await host.Start(register);
+            string sale;
+            try
+            {
+                await SetUnreachable(true);
+                await registrar.OpenShift();
+                sale = await registrar.CreateReceipt(TestHost.Sale());
+            }
+            finally
+            {
+                await SetUnreachable(false);
+            }
+
+            await WaitUploaded(host, long.Parse(sale.Split('.')[0]));
+            Assert.Contains(Server(register).Documents, d => d.Info.NumFiscal == sale);
+            Assert.Null(Server(register).Shifts.Last().ClosedAt);
+        }
+
+        [Fact]
         public async Task ManualOffline_QueuesUntilSwitchedOff_ManualStopClosesTheSession()
         {
             await using var host = await TestHost.Create();

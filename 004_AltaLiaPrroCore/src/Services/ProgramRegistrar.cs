@@ -1121,7 +1121,7 @@ namespace AltaLia.Prro.Core.Services
         /// </summary>
         private async Task UpdateCurrentShiftTaxGroups()
         {
-            if (CurrentShift?.ClosedAt != null || _commandService.IsOfflineMode == false)
+            if (CurrentShift == null || CurrentShift.ClosedAt != null || _commandService.IsOfflineMode == false)
             {
                 CurrentShiftTaxGroups.Clear();
                 return;

@@ -207,7 +207,7 @@ namespace AltaLia.Prro.Core.Services
                 OrderNumber = (long)parameters.Ticket.OrderNumber,
                 IsTestingMode = parameters.Ticket.ReceiptInitiator?.Head.TestMode
                                 ?? parameters.Ticket.ZReportInitiator?.Head.TestMode
-                                ?? parameters.Shift.IsTestingMode,
+                                ?? parameters.Shift?.IsTestingMode ?? false,
                 CreatedAt = parameters.CustomCreatedAt ?? DateTime.Now,
                 Revoked = parameters.Ticket.Revoked
             };

@@ -58,7 +58,7 @@ namespace AltaLia.Prro.Core.Utils
                    x.Body.SequenceEqual(y.Body) &&
                    x.Tax.SequenceEqual(y.Tax) &&
                    x.Pay.SequenceEqual(y.Pay) &&
-                   x.Ptks.Equals(y.Ptks);
+                   Equals(x.Ptks, y.Ptks);
         }
     }
 }
