@@ -8,6 +8,7 @@ using AltaLia.Prro.Core.Models;
 using AltaLia.Prro.Core.Models.Receipt;
 using AltaLia.Prro.Core.Services;
 using AltaLia.Prro.Documents.Models.ZReport;
+using AltaLia.Prro.Dto.Enums;
 using AltaLia.Prro.Example.Storage;
 using Microsoft.Extensions.DependencyInjection;
 
@@ -104,7 +105,14 @@ namespace AltaLia.Prro.Example
                               $"refunds {xReport.Refunds?.Sum ?? 0} ({xReport.Refunds?.OrdersCount ?? 0}), " +
                               $"cash in {xReport.Body?.ServiceInput ?? 0}, cash out {xReport.Body?.ServiceOutput ?? 0}");
 
-            Console.WriteLine($"Shift closed with Z report: {await registrar.CloseShift()}");
+            Console.WriteLine($"Shift closed: {await registrar.CloseShift()}");
+            var zReports = await registrar.GetReceiptsByFilter(new FilterReceiptsModel
+            {
+                RegistrarFiscalNumbers = new List<long> { registrar.CurrentRegistrarInfo.FiscalNumber },
+                DocumentTypes = new List<XmlEntityType> { XmlEntityType.ZReport }
+            });
+            var zReport = (ZReportContent)zReports.RegistrarEntries.Last();
+            Console.WriteLine($"Z report: {zReport.Head.FiscalNumber}, sales {zReport.Sales?.Sum ?? 0}, refunds {zReport.Refunds?.Sum ?? 0}");
             registrar.Logout();
             return 0;
         }
