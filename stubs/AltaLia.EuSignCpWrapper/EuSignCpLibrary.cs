@@ -213,7 +213,7 @@ namespace AltaLia.EuSignCpWrapper
 
             var position = TransportHeader.Length;
             var fileName = ReadField(container, ref position);
-            var email = ReadField(container, ref position);
+            ReadField(container, ref position); // the sender's e-mail
 
             var certificate = _certificate ?? throw new InvalidOperationException("No private key is loaded.");
             var envelope = new EnvelopedCms();
@@ -232,7 +232,6 @@ namespace AltaLia.EuSignCpWrapper
                 Data = verified.Data,
                 ReceiptNumber = int.TryParse(extension, out var receiptNumber) ? receiptNumber : 0,
                 FileName = fileName,
-                Email = email,
                 Signer = verified.Signer
             };
         }

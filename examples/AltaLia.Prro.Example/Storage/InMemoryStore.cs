@@ -1,7 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Reflection;
 using AltaLia.Prro.Dto.BusinessUnit;
 using AltaLia.Prro.Dto.PrivateKey;
 using AltaLia.Prro.Dto.PrroInfo;
@@ -9,6 +6,7 @@ using AltaLia.Prro.Dto.PrroState;
 using AltaLia.Prro.Dto.Receipt;
 using AltaLia.Prro.Dto.Report;
 using AltaLia.Prro.Dto.Shift;
+using Newtonsoft.Json;
 
 namespace AltaLia.Prro.Example.Storage
 {
@@ -23,10 +21,6 @@ namespace AltaLia.Prro.Example.Storage
     /// </summary>
     public class InMemoryStore
     {
-        private static readonly Func<object, object> MemberwiseCloneFunc =
-            (Func<object, object>)Delegate.CreateDelegate(typeof(Func<object, object>),
-                typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic));
-
         private readonly Dictionary<string, CompanyData> _companies = new Dictionary<string, CompanyData>();
 
         /// <summary>Taken around every read and write of the store.</summary>
@@ -50,22 +44,10 @@ namespace AltaLia.Prro.Example.Storage
         /// <summary>The data of every company. Call under <see cref="Lock"/>.</summary>
         internal IEnumerable<CompanyData> Companies => _companies.Values;
 
-        /// <summary>A shallow copy of an entity (null stays null).</summary>
+        /// <summary>A copy of an entity, with everything it holds (null stays null).</summary>
         internal static T Copy<T>(T item) where T : class
         {
-            return item == null ? null : (T)MemberwiseCloneFunc(item);
-        }
-
-        /// <summary>A copy of a business unit with copies of its registrars.</summary>
-        internal static BusinessUnitEntity Copy(BusinessUnitEntity item)
-        {
-            var copy = Copy<BusinessUnitEntity>(item);
-            if (copy?.PrroInfos != null)
-            {
-                copy.PrroInfos = copy.PrroInfos.Select(Copy).ToList();
-            }
-
-            return copy;
+            return item == null ? null : JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(item));
         }
     }
 

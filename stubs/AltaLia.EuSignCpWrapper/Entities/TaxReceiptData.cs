@@ -22,9 +22,6 @@ namespace AltaLia.EuSignCpWrapper.Entities
         /// <summary>File name stored in the container.</summary>
         public string FileName { get; set; }
 
-        /// <summary>Sender's e-mail stored in the container.</summary>
-        public string Email { get; set; }
-
         /// <summary>The document signer's certificate.</summary>
         public CertificateInfo Signer { get; set; }
     }

@@ -44,9 +44,6 @@ namespace AltaLia.EuSignCpWrapper.Entities.Models
         /// <summary>Start of validity (NotBefore, local time).</summary>
         public DateTime CertBeginTime { get; set; }
 
-        /// <summary>End of validity (NotAfter, local time).</summary>
-        public DateTime CertEndTime { get; set; }
-
         /// <summary>The certificate itself, DER.</summary>
         public byte[] RawData { get; set; }
 
@@ -62,7 +59,6 @@ namespace AltaLia.EuSignCpWrapper.Entities.Models
                 SubjOrg = GetSubjectAttribute(certificate, "2.5.4.10"),
                 SubjDRFOCode = GetSubjectAttribute(certificate, "2.5.4.5"),
                 CertBeginTime = certificate.NotBefore,
-                CertEndTime = certificate.NotAfter,
                 RawData = certificate.RawData
             };
         }
