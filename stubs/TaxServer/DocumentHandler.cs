@@ -38,18 +38,26 @@ namespace TaxServer
             _state = state;
             _serverKey = new Lazy<IEuSignCpLibrary>(() =>
             {
-                var folder = configuration["TaxServer:KeysFolder"]
-                             ?? FindUp(AppContext.BaseDirectory, "stubs/keys") ?? FindUp(Directory.GetCurrentDirectory(), "stubs/keys")
-                             ?? throw new DirectoryNotFoundException("stubs/keys not found; set TaxServer:KeysFolder");
                 var library = EuSignCpLibraryFactory.Create();
-                library.ReadPrivateKey(Path.Combine(folder, configuration["TaxServer:ServerKeyFile"] ?? "server.pfx"),
+                library.ReadPrivateKey(Path.Combine(KeysFolder(configuration), configuration["TaxServer:ServerKeyFile"] ?? "server.pfx"),
                     configuration["TaxServer:ServerKeyPassword"] ?? "server", null);
                 return library;
             });
         }
 
+        /// <summary>
+        /// The keys folder: TaxServer:KeysFolder, else stubs/keys found upwards from the program's or
+        /// the current folder.
+        /// </summary>
+        public static string KeysFolder(IConfiguration configuration)
+        {
+            return configuration["TaxServer:KeysFolder"]
+                   ?? FindUp(AppContext.BaseDirectory, "stubs/keys") ?? FindUp(Directory.GetCurrentDirectory(), "stubs/keys")
+                   ?? throw new DirectoryNotFoundException("stubs/keys not found; set TaxServer:KeysFolder");
+        }
+
         /// <summary>The path rel under start or its nearest parent that has it, else null.</summary>
-        public static string FindUp(string start, string rel)
+        private static string FindUp(string start, string rel)
         {
             for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
             {

@@ -34,11 +34,8 @@ namespace TaxServer.Gate
             services.AddSingleton(provider =>
             {
                 var configuration = provider.GetRequiredService<IConfiguration>();
-                var folder = configuration["TaxServer:KeysFolder"]
-                             ?? DocumentHandler.FindUp(AppContext.BaseDirectory, "stubs/keys") ?? DocumentHandler.FindUp(Directory.GetCurrentDirectory(), "stubs/keys")
-                             ?? throw new DirectoryNotFoundException("stubs/keys not found; set TaxServer:KeysFolder");
                 var library = EuSignCpLibraryFactory.Create();
-                library.ReadPrivateKey(Path.Combine(folder, configuration["Gate:TaxOfficeKeyFile"] ?? "taxoffice.pfx"),
+                library.ReadPrivateKey(Path.Combine(DocumentHandler.KeysFolder(configuration), configuration["Gate:TaxOfficeKeyFile"] ?? "taxoffice.pfx"),
                     configuration["Gate:TaxOfficeKeyPassword"] ?? "taxoffice", null);
                 return new GateService(library);
             });
