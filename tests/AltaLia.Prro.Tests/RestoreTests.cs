@@ -106,6 +106,7 @@ namespace AltaLia.Prro.Tests
             var receipt = await registrar.GetReceiptByFiscalNumberFromTax(sale);
             Assert.Equal(150m, receipt.Total.TotalSum);
             Assert.Equal(2, receipt.Body.Count);
+            Assert.Equal(sale, receipt.Head.FiscalNumber);
             var zReport = (await Stored(host, register)).Single(r => r.Type == XmlEntityType.ZReport).FiscalNumber;
             Assert.Null(await registrar.GetReceiptByFiscalNumberFromTax(zReport));
             Assert.Null(await registrar.GetReceiptByFiscalNumberFromTax("999999999"));

@@ -41,6 +41,7 @@ namespace AltaLia.Prro.Tests
             edited.Tax.RemoveAt(1);
             edited.Total.TotalSum = 100m;
             Assert.True(await support.UpdateReceipt(new CreateSupportReceiptModel { Xml = XmlConvertor.Serialize(edited.ToInternalModel()), ShiftId = sales[0].ShiftId }));
+            Assert.Equal(100m, support.GetReceipts().Single(r => r.FiscalNumber == sales[0].FiscalNumber).TotalSum);
             await support.DeleteReceipt(sales[1].FiscalNumber);
             var added = (ReceiptBase)sales[1].ToRegistrarEntry();
             added.Head.FiscalNumber = null;

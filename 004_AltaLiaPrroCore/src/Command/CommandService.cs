@@ -952,8 +952,10 @@ namespace AltaLia.Prro.Core.Command
             // The signed container is verified and unwrapped, and its text is parsed as internal
             // receipt XML.
             var verifyResult = Signaturer.Verify(signedCommand);
-            return XmlConvertor
+            var receipt = XmlConvertor
                 .Deserialize<Documents.Internal.Models.Receipt.ReceiptBase>(verifyResult.ToString()).ToViewModel();
+            receipt.Head.FiscalNumber = receiptFiscalNumber;
+            return receipt;
         }
 
         /// <summary>Обрабатывает команду вида Receipt</summary>

@@ -494,7 +494,9 @@ namespace AltaLia.Prro.Core.Services
             var receiptEntity = eachReceiptEntityExtended.Receipt;
             
             receiptEntity.CreatedAt = ToDateTime((DateTime)internalReceipt.Head.Date, (DateTime)internalReceipt.Head.Time);
-            receiptEntity.Xml = SerializeReceipt(internalReceipt.ToViewModel());
+            var receipt = internalReceipt.ToViewModel();
+            receiptEntity.Xml = SerializeReceipt(receipt);
+            receiptEntity.TotalSum = receipt.Total?.TotalSum ?? 0;
 
             _logger.LogDebug("оновлення в базі даних");
             
