@@ -30,8 +30,7 @@ namespace TaxServer
 
         /// <summary>
         /// Creates the handler. The server key is TaxServer:KeysFolder (default: stubs/keys found
-        /// upwards from the program's or the current folder) / TaxServer:ServerKeyFile (server.pfx)
-        /// with the password TaxServer:ServerKeyPassword.
+        /// upwards from the program's or the current folder) / server.pfx.
         /// </summary>
         public DocumentHandler(FiscalState state, IConfiguration configuration)
         {
@@ -39,8 +38,7 @@ namespace TaxServer
             _serverKey = new Lazy<IEuSignCpLibrary>(() =>
             {
                 var library = EuSignCpLibraryFactory.Create();
-                library.ReadPrivateKey(Path.Combine(KeysFolder(configuration), configuration["TaxServer:ServerKeyFile"] ?? "server.pfx"),
-                    configuration["TaxServer:ServerKeyPassword"] ?? "server", null);
+                library.ReadPrivateKey(Path.Combine(KeysFolder(configuration), "server.pfx"), "server", null);
                 return library;
             });
         }

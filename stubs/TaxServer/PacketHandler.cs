@@ -1,8 +1,11 @@
 // Stands in for the tax authority's fiscal server: /fs/pck, packets of offline documents (for each
 // document a 4-byte little-endian length, then its signed bytes), taken whole or not at all.
 
+using System;
+using System.Buffers.Binary;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
-using AltaLia.Prro.Core.HttpClient.Commands;
 using AltaLia.Prro.Documents.Enums;
 using AltaLia.Prro.Documents.Models.OfflinePackets;
 using AltaLia.Prro.Documents.Utils;
@@ -33,7 +36,7 @@ namespace TaxServer
         /// </summary>
         public byte[] Handle(byte[] body)
         {
-            var documents = SendOfflinePacketsCommand.ReadChunks(body).Select(_documents.Parse).ToList();
+            var documents = ReadChunks(body).Select(_documents.Parse).ToList();
             var registers = documents.Select(d => d.Head.FiscalrroNumber).Distinct().ToList();
             if (registers.Count != 1)
             {
@@ -59,6 +62,33 @@ namespace TaxServer
                     : "OK";
                 return answer.ToUtf8();
             }
+        }
+
+        /// <summary>
+        /// Reads the documents of a packet written by SendOfflinePacketsCommand.WriteChunks. Throws
+        /// <see cref="InvalidDataException"/> when the lengths don't add up to the packet size.
+        /// </summary>
+        private static List<byte[]> ReadChunks(byte[] packet)
+        {
+            var result = new List<byte[]>();
+            var offset = 0;
+
+            while (offset < packet.Length)
+            {
+                if (packet.Length - offset < sizeof(int))
+                    throw new InvalidDataException("Packet ends inside a length prefix");
+
+                var length = BinaryPrimitives.ReadInt32LittleEndian(packet.AsSpan(offset, sizeof(int)));
+                offset += sizeof(int);
+
+                if (length < 0 || length > packet.Length - offset)
+                    throw new InvalidDataException($"Invalid document length {length} at offset {offset - sizeof(int)}");
+
+                result.Add(packet.AsSpan(offset, length).ToArray());
+                offset += length;
+            }
+
+            return result;
         }
     }
 }

@@ -22,16 +22,15 @@ namespace TaxServer
     {
         /// <summary>
         /// Builds the server from command-line style arguments (e.g. "--urls", url,
-        /// "--TaxServer:KeysFolder", folder). The data file is dataFile, else the TaxServer:DataFile
-        /// setting, else Data/objects.json beside the program. A given state is used instead of a
-        /// fresh one (to bring a stopped server back with what it knew).
+        /// "--TaxServer:KeysFolder", folder). The data file is dataFile, else Data/objects.json
+        /// beside the program.
         /// </summary>
-        public static WebApplication Build(string[] args, string dataFile = null, FiscalState state = null)
+        public static WebApplication Build(string[] args, string dataFile = null)
         {
             var builder = WebApplication.CreateBuilder(new WebApplicationOptions { Args = args, ContentRootPath = AppContext.BaseDirectory });
             builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
-            var file = dataFile ?? builder.Configuration["TaxServer:DataFile"] ?? Path.Combine(AppContext.BaseDirectory, "Data", "objects.json");
-            builder.Services.AddSingleton(state ?? new FiscalState(file));
+            var file = dataFile ?? Path.Combine(AppContext.BaseDirectory, "Data", "objects.json");
+            builder.Services.AddSingleton(new FiscalState(file));
             builder.Services.AddSingleton<DocumentHandler>();
             builder.Services.AddSingleton<CommandHandler>();
             builder.Services.AddSingleton<PacketHandler>();
@@ -62,10 +61,10 @@ namespace TaxServer
         /// stubs/keys found upwards). Stop it with StopAsync to make it unreachable, or set
         /// <see cref="FiscalState.Unreachable"/> (app.Services.GetRequiredService&lt;FiscalState&gt;()).
         /// </summary>
-        public static async Task<WebApplication> StartAsync(string url, string keysFolder = null, string dataFile = null, FiscalState state = null)
+        public static async Task<WebApplication> StartAsync(string url, string keysFolder = null, string dataFile = null)
         {
             var args = keysFolder == null ? new[] { "--urls", url } : new[] { "--urls", url, "--TaxServer:KeysFolder", keysFolder };
-            var app = Build(args, dataFile, state);
+            var app = Build(args, dataFile);
             await app.StartAsync();
             return app;
         }

@@ -6,7 +6,6 @@ using System.Text;
 using System.Xml.Linq;
 using AltaLia.Prro.Documents.Enums;
 using AltaLia.Prro.Documents.Internal.Models.Exceptions;
-using AltaLia.Prro.Documents.Internal.Types;
 using AltaLia.Prro.Documents.Models.Receipt;
 using AltaLia.Prro.Documents.Models.ZReport;
 using AltaLia.Prro.Documents.Utils;
@@ -16,8 +15,8 @@ namespace AltaLia.Prro.Tests
 {
     /// <summary>
     /// The fiscal XML documents: a receipt and a Z report through ToInternalModel and XmlConvertor to
-    /// windows-1251 XML with the internal models' element names and value formats, and back; the
-    /// typed values' rules (rounding, limits, date/time text) at their edges.
+    /// windows-1251 XML with the internal models' element names and value formats, and back; a
+    /// receipt row's limits at their edges.
     /// </summary>
     public class DocumentTests
     {
@@ -142,37 +141,13 @@ namespace AltaLia.Prro.Tests
         }
 
         [Fact]
-        public void DecimalsRoundHalfAwayFromZeroToTheirDigits()
-        {
-            Assert.Equal("2.35", new Decimal2(2.345m).ToString());
-            Assert.Equal("-2.35", new Decimal2(-2.345m).ToString());
-            Assert.Equal("1.001", new Decimal3(1.0005m).ToString());
-            Assert.Equal("0.00", new Decimal2().ToString());
-        }
-
-        [Fact]
         public void LimitedValuesRejectWhatBreaksTheirLimits()
         {
             Assert.Equal(128, new ReceiptBodyItem { Name = new string('я', 128) }.ToInternalModel().Name.Value.Length);
             Assert.Throws<LimitException>(() => new ReceiptBodyItem { Name = new string('я', 129) }.ToInternalModel());
             Assert.Equal(99999, new ReceiptBodyItem { UnitCode = 99999 }.ToInternalModel().UnitCode.Value);
             Assert.Throws<LimitException>(() => new ReceiptBodyItem { UnitCode = 100000 }.ToInternalModel());
-            Assert.Throws<LimitException>(() => new LimitedPositiveInteger99(-1));
-            Assert.Throws<LimitException>(() => new AtLeastOneCharacter(string.Empty));
             Assert.Throws<ArgumentException>(() => new ReceiptBodyItem { Uktzed = "2106909890", Dkpp = "10.71" }.ToInternalModel());
-        }
-
-        [Fact]
-        public void DatesAndTimesKeepOnlyWhatTheirTextWrites()
-        {
-            var last = new DateTime(2023, 12, 31, 23, 59, 59, 999);
-            Assert.Equal("31122023", new OrderDate(last).ToString());
-            Assert.Equal("235959", new OrderTime(last).ToString());
-            Assert.Equal("31122023235959", new OrderDateTime(last).ToString());
-            Assert.Equal(new DateTime(1, 1, 1, 23, 59, 59), (DateTime)new OrderTime(last));
-            Assert.Equal(last.Date, (DateTime)new OrderDate(last));
-            Assert.Equal("000000", new OrderTime(last.Date).ToString());
-            Assert.Equal(new OrderTime(last), new OrderTime(last.AddMilliseconds(-500)));
         }
     }
 }

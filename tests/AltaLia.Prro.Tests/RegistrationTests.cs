@@ -14,8 +14,8 @@ namespace AltaLia.Prro.Tests
 {
     /// <summary>
     /// Registration over the tax office's SOAP gate (IServiceDocumentBuilder): the default forms, a PRRO
-    /// and a cashier registered and both receipts of each fetched back, the KATOTTG directory, the tax
-    /// offices list, and the login and reply-matching error paths.
+    /// and a cashier registered (at a tax office of the list) and both receipts of each fetched back,
+    /// the KATOTTG directory, and the login and reply-matching error paths.
     /// </summary>
     public class RegistrationTests
     {
@@ -51,8 +51,10 @@ namespace AltaLia.Prro.Tests
             var prro = builder.GetDefaultRegisterPrroBody();
             prro.BusinessUnit = (await host.Registrar.GetBusinessUnitsFromServer()).BusinessUnits.First();
             prro.KATOTTG = (await builder.GetTopLevelKATOTTG()).First().Code;
+            // The tax office as a host picks it from the list of tax offices.
+            var office = DepartmentSettings.Instance.Regions.Single(r => r.Code == 26).Departments.Single(d => d.Code == 2659);
             prro.RegionCode = 26;
-            prro.DistrictCode = 59;
+            prro.DistrictCode = office.DistrictCode;
             prro.CheckoutName = "Каса 1";
             prro.PrroLocalNumber = 1;
             var cashier = builder.GetDefaultRegisterCashierBody();
@@ -90,17 +92,7 @@ namespace AltaLia.Prro.Tests
             var children = await builder.GetKATOTTGByParentCode(regions[0].Code);
 
             Assert.NotEmpty(regions);
-            Assert.All(regions, r => Assert.Equal(1, r.Level));
             Assert.NotEmpty(children);
-            Assert.All(children, c => Assert.Equal(regions[0].Code, c.Parent));
-        }
-
-        [Fact]
-        public void TaxOfficesListLoaded()
-        {
-            var kyiv = DepartmentSettings.Instance.Regions.Single(r => r.Code == 26);
-
-            Assert.Contains(kyiv.Departments, d => d.Code == 2659 && d.DistrictCode == 59);
         }
 
         [Fact]

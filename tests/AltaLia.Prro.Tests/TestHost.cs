@@ -85,12 +85,10 @@ namespace AltaLia.Prro.Tests
         private TestHost(ServiceProvider provider)
         {
             Provider = provider;
-            Store = provider.GetRequiredService<InMemoryStore>();
             Registrar = provider.GetRequiredService<IProgramRegistrar>();
         }
 
         public ServiceProvider Provider { get; }
-        public InMemoryStore Store { get; }
         public IProgramRegistrar Registrar { get; }
 
         public static readonly List<TaxDefinition> Taxes = new()

@@ -2,7 +2,6 @@ using AltaLia.EuSignCpWrapper.Entities.Interfaces;
 using AltaLia.Prro.Core.HttpClient.Enums;
 using AltaLia.Prro.Core.HttpClient.Interfaces;
 using AltaLia.Prro.Documents.Utils;
-using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.IO;
@@ -12,7 +11,7 @@ namespace AltaLia.Prro.Core.HttpClient.Commands
     /// <summary>
     /// Sends a packet of already signed offline documents to /fs/pck. The packet itself is not
     /// signed: for each document, its length as a 4-byte little-endian int32, then its bytes
-    /// (see <see cref="WriteChunks"/> and <see cref="ReadChunks"/>). The answer is plain UTF-8
+    /// (see <see cref="WriteChunks"/>). The answer is plain UTF-8
     /// text: "OK" or a JSON OfflinePacketsResponse.
     /// </summary>
     public class SendOfflinePacketsCommand : BaseCommand, ICommand<string>, IPrroCommand
@@ -93,33 +92,6 @@ namespace AltaLia.Prro.Core.HttpClient.Commands
             }
 
             return ms.ToArray();
-        }
-
-        /// <summary>
-        /// Reads the documents of a packet written by <see cref="WriteChunks"/>. Throws
-        /// <see cref="InvalidDataException"/> when the lengths don't add up to the packet size.
-        /// </summary>
-        public static List<byte[]> ReadChunks(byte[] packet)
-        {
-            var result = new List<byte[]>();
-            var offset = 0;
-
-            while (offset < packet.Length)
-            {
-                if (packet.Length - offset < LengthSize)
-                    throw new InvalidDataException("Packet ends inside a length prefix");
-
-                var length = BinaryPrimitives.ReadInt32LittleEndian(packet.AsSpan(offset, LengthSize));
-                offset += LengthSize;
-
-                if (length < 0 || length > packet.Length - offset)
-                    throw new InvalidDataException($"Invalid document length {length} at offset {offset - LengthSize}");
-
-                result.Add(packet.AsSpan(offset, length).ToArray());
-                offset += length;
-            }
-
-            return result;
         }
     }
 }

@@ -7,7 +7,6 @@ using AltaLia.Prro.Documents.Interfaces;
 using AltaLia.Prro.Documents.Models.Receipt;
 using AltaLia.Prro.Documents.Models.ServerResponse.AvailableBusinessUnits;
 using AltaLia.Prro.Documents.Models.ServerResponse.CashierList;
-using AltaLia.Prro.Documents.Models.ServerResponse.LastShiftTotals;
 using AltaLia.Prro.Documents.Models.ServerResponse.PrroState;
 using AltaLia.Prro.Documents.Models.ServerResponse.ServerState;
 using AltaLia.Prro.Documents.Models.Ticket;
@@ -48,9 +47,6 @@ namespace AltaLia.Prro.Core.Command
         /// <summary>Refreshes PrroState from the server, or from storage when offline.</summary>
         Task RefreshPrroState();
 
-        /// <summary>Copies the server's state into PrroState and stores it.</summary>
-        Task UpdatePrroState(PrroStateResponse serverState);
-
         /// <summary>The business unit holding registrar <paramref name="fiscalNumber"/>.</summary>
         Task<BusinessUnitEntity> GetBusinessUnitByFiscalNumber(long fiscalNumber, string serialNumber);
 
@@ -87,9 +83,6 @@ namespace AltaLia.Prro.Core.Command
         /// <summary>Progress callback of a restore.</summary>
         Action<ProgressStatusModel> RestoreReceiptStatus { get; set; }
 
-        /// <summary>Totals of the last shift: from storage offline, from the server online.</summary>
-        Task<LastShiftTotalsResponse> GetLastShiftTotals();
-
         /// <summary>Shift-opening document.</summary>
         Task<TicketResponseExtended> OpenShift(bool isOfflineMode);
 
@@ -98,9 +91,6 @@ namespace AltaLia.Prro.Core.Command
 
         /// <summary>Z report of the current shift; null when the shift already has one.</summary>
         Task<TicketResponseExtended> ZReport(bool isOfflineMode);
-
-        /// <summary>Z report from the given totals; null when the shift already has one.</summary>
-        Task<TicketResponseExtended> ZReport(LastShiftTotalsResponse totals, bool isOfflineMode);
 
         /// <summary>X report of the shift (not signed, sent or stored).</summary>
         Task<IRegistrarEntry> XReport(long shiftId);

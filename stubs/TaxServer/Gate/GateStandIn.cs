@@ -24,8 +24,8 @@ namespace TaxServer.Gate
 
         /// <summary>
         /// Adds the gate, with the tax office's key TaxServer:KeysFolder (default: stubs/keys found
-        /// upwards from the program's or the current folder) / Gate:TaxOfficeKeyFile (taxoffice.pfx)
-        /// with the password Gate:TaxOfficeKeyPassword, and the KATOTTG directory (Data/katottg.json).
+        /// upwards from the program's or the current folder) / taxoffice.pfx, and the KATOTTG
+        /// directory (Data/katottg.json).
         /// </summary>
         public static IServiceCollection AddGateStandIn(this IServiceCollection services)
         {
@@ -35,8 +35,7 @@ namespace TaxServer.Gate
             {
                 var configuration = provider.GetRequiredService<IConfiguration>();
                 var library = EuSignCpLibraryFactory.Create();
-                library.ReadPrivateKey(Path.Combine(DocumentHandler.KeysFolder(configuration), configuration["Gate:TaxOfficeKeyFile"] ?? "taxoffice.pfx"),
-                    configuration["Gate:TaxOfficeKeyPassword"] ?? "taxoffice", null);
+                library.ReadPrivateKey(Path.Combine(DocumentHandler.KeysFolder(configuration), "taxoffice.pfx"), "taxoffice", null);
                 return new GateService(library);
             });
             services.AddSingleton(new KatottgDirectory(Path.Combine(AppContext.BaseDirectory, "Data", "katottg.json")));

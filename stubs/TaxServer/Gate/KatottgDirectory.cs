@@ -1,8 +1,7 @@
 // Stand-in for the KATOTTG directory service (codifier of administrative-territorial units):
-// GET /api/katottg?level=&page=&page_size=&parent= over the entries of Data/katottg.json, answered in a
-// paged list {count, next, previous, results}.
+// GET /api/katottg?level=&parent= over the entries of Data/katottg.json, answered as {results} (page and
+// page_size are not read).
 
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -28,45 +27,18 @@ namespace TaxServer.Gate
         }
 
         /// <summary>
-        /// Entries of the given level and/or under the given parent code, one page of them.
+        /// Entries of the given level and/or under the given parent code, all in one page (the
+        /// library asks for one page as large as the list).
         /// </summary>
         public IResult Query(HttpRequest request)
         {
-            var query = request.Query;
-            var level = (string)query["level"];
-            var parent = (string)query["parent"];
-            var page = int.TryParse(query["page"], out var p) ? p : 1;
-            var pageSize = int.TryParse(query["page_size"], out var s) ? s : 100;
-            if (!string.IsNullOrEmpty(level) && !int.TryParse(level, out _) || page < 1 || pageSize < 1)
-            {
-                return Results.BadRequest(new { detail = "Invalid query." });
-            }
-
-            var found = _items
+            var level = (string)request.Query["level"];
+            var parent = (string)request.Query["parent"];
+            var results = _items
                 .Where(i => string.IsNullOrEmpty(level) || i.Level == int.Parse(level))
                 .Where(i => string.IsNullOrEmpty(parent) || i.Parent == parent)
                 .ToList();
-            var skip = (long)(page - 1) * pageSize;
-            if (page > 1 && skip >= found.Count)
-            {
-                return Results.NotFound(new { detail = "Invalid page." });
-            }
-
-            var results = found.Skip((int)skip).Take(pageSize).ToList();
-            return Results.Json(new
-            {
-                count = found.Count,
-                next = skip + pageSize < found.Count ? PageUrl(request, page + 1) : null,
-                previous = page > 1 ? PageUrl(request, page - 1) : null,
-                results
-            });
-        }
-
-        private static string PageUrl(HttpRequest request, int page)
-        {
-            var query = request.Query.ToDictionary(q => q.Key, q => q.Key == "page" ? page.ToString() : q.Value.ToString());
-            query["page"] = page.ToString();
-            return $"{request.Scheme}://{request.Host}{request.Path}?" + string.Join("&", query.Select(q => $"{q.Key}={Uri.EscapeDataString(q.Value)}"));
+            return Results.Json(new { results });
         }
 
         private class KatottgData
