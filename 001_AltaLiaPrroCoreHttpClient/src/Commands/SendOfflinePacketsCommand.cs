@@ -11,8 +11,8 @@ namespace AltaLia.Prro.Core.HttpClient.Commands
     /// <summary>
     /// Sends a packet of already signed offline documents to /fs/pck. The packet itself is not
     /// signed: for each document, its length as a 4-byte little-endian int32, then its bytes
-    /// (see <see cref="WriteChunks"/>). The answer is plain UTF-8
-    /// text: "OK" or a JSON OfflinePacketsResponse.
+    /// (see <see cref="WriteChunks"/>). The answer is plain UTF-8 text: "OK" or a JSON
+    /// OfflinePacketsResponse.
     /// </summary>
     public class SendOfflinePacketsCommand : BaseCommand, ICommand<string>, IPrroCommand
     {
