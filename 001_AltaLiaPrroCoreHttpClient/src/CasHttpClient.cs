@@ -17,7 +17,7 @@ namespace AltaLia.Prro.Core.HttpClient
 
         /// <summary>
         /// Probes a signing server and reports whether it answered with a success status. Only Post
-        /// and Get method types send a request.
+        /// and Get method types send a request; any other type reports false.
         /// </summary>
         public async Task<bool> GetStatus(CasItem casItem)
         {
@@ -33,7 +33,11 @@ namespace AltaLia.Prro.Core.HttpClient
             {
                 message = await _httpClient.GetAsync("http://" + casItem.Url);
             }
-            return message.IsSuccessStatusCode;
+
+            using (message)
+            {
+                return message?.IsSuccessStatusCode ?? false;
+            }
         }
     }
 }

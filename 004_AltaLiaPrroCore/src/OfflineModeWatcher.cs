@@ -49,13 +49,16 @@ namespace AltaLia.Prro.Core
 
         public static async Task ExecuteAsync()
         {
-            while (!_cancellationTokenSource.Token
+            // The loop keeps the token it started with, so a restart's new source does not keep
+            // a stopped loop running.
+            var token = _cancellationTokenSource.Token;
+            while (!token
                 .IsCancellationRequested)
             {
                 await GetCurrentState();
                 // Cancelling during the delay ends the loop with a TaskCanceledException in the
                 // returned task.
-                await Task.Delay(5000, _cancellationTokenSource.Token);
+                await Task.Delay(5000, token);
             }
         }
 

@@ -1,5 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using System;
+using System.Linq;
 using System.Text;
 using AltaLia.Prro.Core.Interfaces.Db;
 using AltaLia.Prro.Core.Services;
@@ -70,7 +71,11 @@ namespace AltaLia.Prro.Core
         public static void AddSupport<TIPrroSupportStorageImplementation>(this IServiceCollection services, Action<PrroConfiguration> configure = null)
             where TIPrroSupportStorageImplementation : class, ISupportStorage
         {
-            var config = GetDefaultPrroConfiguration();
+            // Without its own configure, support shares the configuration AddPrroCore registered.
+            var config = configure == null
+                ? services.LastOrDefault(s => s.ServiceType == typeof(PrroConfiguration))?.ImplementationInstance as PrroConfiguration
+                  ?? GetDefaultPrroConfiguration()
+                : GetDefaultPrroConfiguration();
             configure?.Invoke(config);
 
             // AddSupport registers the encodings and the configuration again on its own, so it
@@ -79,8 +84,8 @@ namespace AltaLia.Prro.Core
 
             services.AddPrroHttpClient(config);
 
-            // When both AddPrroCore and AddSupport are called, two configuration singletons are
-            // registered and resolution returns the last one.
+            // When both AddPrroCore and AddSupport are called with their own configure, two
+            // configuration singletons are registered and resolution returns the last one.
             services.AddSingleton(config);
 
             services.AddTransient<ISupportStorage, TIPrroSupportStorageImplementation>();

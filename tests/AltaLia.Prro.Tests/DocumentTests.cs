@@ -7,6 +7,8 @@ using System.Xml.Linq;
 using AltaLia.Prro.Documents.Enums;
 using AltaLia.Prro.Documents.Internal.Models.Exceptions;
 using AltaLia.Prro.Documents.Models.Receipt;
+using AltaLia.Prro.Documents.Models.ServerResponse.AvailableBusinessUnits;
+using AltaLia.Prro.Documents.Models.ServerResponse.PrroState;
 using AltaLia.Prro.Documents.Models.ZReport;
 using AltaLia.Prro.Documents.Utils;
 using Xunit;
@@ -14,9 +16,10 @@ using Xunit;
 namespace AltaLia.Prro.Tests
 {
     /// <summary>
-    /// The fiscal XML documents: a receipt and a Z report through ToInternalModel and XmlConvertor to
-    /// windows-1251 XML with the internal models' element names and value formats, and back; a
-    /// receipt row's limits at their edges.
+    /// The fiscal XML documents: a receipt (with its derived rows) and a Z report through
+    /// ToInternalModel and XmlConvertor to windows-1251 XML with the internal models' element names
+    /// and value formats, and back; a receipt row's limits at their edges; value equality and hashing
+    /// of models holding lists.
     /// </summary>
     public class DocumentTests
     {
@@ -101,6 +104,41 @@ namespace AltaLia.Prro.Tests
         }
 
         [Fact]
+        public void DerivedRowsKeepTheCommonAndTheirOwnFieldsThroughXml()
+        {
+            var receipt = Receipt();
+            receipt.Body = new List<ReceiptBodyItem>
+            {
+                new ReceiptGasBodyItem { Code = "95", Name = "А-95", Amount = 10, Price = 50m, Cost = 500m, Letters = "А", FuelTankNumber = "3" },
+                new ReceiptPawnshopBodyItem { Code = "7", Name = "Позика", Amount = 1, Price = 100m, Cost = 100m, Letters = "Б", Direction = true },
+                new ReceiptCurrencyBuyBodyItem { Code = "840", Name = "USD", Amount = 1, Price = 41m, Cost = 41m, Letters = "Б", InCurrencyCode = 840, CurrencyForeignSum = 1m }
+            };
+
+            var back = XmlConvertor.Deserialize<Documents.Internal.Models.Receipt.ReceiptBase>(XmlConvertor.Serialize(receipt.ToInternalModel())).ToViewModel();
+
+            var gas = Assert.IsType<ReceiptGasBodyItem>(back.Body[0]);
+            Assert.Equal(("95", "А-95", 10m, 500m, "3"), (gas.Code, gas.Name, gas.Amount, gas.Cost, gas.FuelTankNumber));
+            var pawn = Assert.IsType<ReceiptPawnshopBodyItem>(back.Body[1]);
+            Assert.Equal(("Позика", 100m, true), (pawn.Name, pawn.Price, pawn.Direction));
+            var currency = Assert.IsType<ReceiptCurrencyBuyBodyItem>(back.Body[2]);
+            Assert.Equal(("USD", 41m, 840u, 1m), (currency.Name, currency.Cost, currency.InCurrencyCode, currency.CurrencyForeignSum));
+        }
+
+        [Fact]
+        public void EqualPartsInSeparateListsHashAlike()
+        {
+            ReceiptBodyItem Item() => new() { Code = "1", Name = "Пиво", ExciseLabels = new() { new() { ExciseLabel = "AAA1" } } };
+            ReceiptPayItem Pay() => new() { Code = 1, Name = "Картка", Sum = 10m, PayInfo = new() { new() { Name = "Банк" } } };
+            ZReportPay Sales() => new() { Sum = 10m, PayForms = new() { new() { Code = 0, Name = "Готівка", Sum = 10m } }, Taxes = new() { new() { Letter = "А", Sum = 1m } } };
+
+            Assert.Contains(Item(), new HashSet<ReceiptBodyItem> { Item() });
+            Assert.Contains(Pay(), new HashSet<ReceiptPayItem> { Pay() });
+            Assert.Contains(Sales(), new HashSet<ZReportPay> { Sales() });
+            Assert.NotEqual(new PrroStateResponse { ShiftId = 1 }, new PrroStateResponse { ShiftId = 1, IsPrroWasDeletedWithOpenedShift = true });
+            Assert.NotEqual(new PrroStateResponse { ShiftId = 1 }, new PrroStateResponse { ShiftId = 1, BusinessUnit = new BusinessUnit() });
+        }
+
+        [Fact]
         public void ZReportSerializesToZrepXmlAndBack()
         {
             var sales = new ZReportPay
@@ -114,7 +152,11 @@ namespace AltaLia.Prro.Tests
                 Head = new ZReportHead { UniqueId = Guid.NewGuid(), Tin = "0123456789", OrganizationName = "ФОП Тест", Date = When, Time = When, OrderNumber = 9, FiscalrroNumber = 4000000101, Version = 2 },
                 Sales = sales,
                 Refunds = new ZReportPay(),
-                Body = new ZReportBody { ServiceInput = 20m, ServiceOutput = 5.5m }
+                Body = new ZReportBody { ServiceInput = 20m, ServiceOutput = 5.5m },
+                FuelOperations = new ZReportFuelOperations
+                {
+                    Details = new List<ZReportFuelOperationsDetail> { new() { Name = "А-95", PayForms = new List<ZReportFuelPayForm> { new() { Code = 0, Name = "Готівка", Sum = 100m, Amount = 2m } } } }
+                }
             };
 
             var xml = XmlConvertor.Serialize(report.ToInternalModel());
@@ -137,6 +179,8 @@ namespace AltaLia.Prro.Tests
             var back = XmlConvertor.Deserialize<Documents.Internal.Models.ZReport.ZReportContent>(xml).ToViewModel();
             Assert.Equal(When.Date, ((ZReportHead)back.Head).Date);
             Assert.Equal(sales, back.Sales);
+            var fuelPay = back.FuelOperations.Details.Single().PayForms.Single();
+            Assert.Equal(("Готівка", 100m, 2m), (fuelPay.Name, fuelPay.Sum, fuelPay.Amount));
             Assert.Equal(xml, XmlConvertor.Serialize(back.ToInternalModel()));
         }
 

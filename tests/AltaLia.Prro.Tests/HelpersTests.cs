@@ -30,6 +30,7 @@ namespace AltaLia.Prro.Tests
             Assert.True(await client.GetStatus(new CasItem { Url = address + "/get", MethodType = CasMethodType.Get }));
             Assert.True(await client.GetStatus(new CasItem { Url = address + "/post", MethodType = CasMethodType.Post }));
             Assert.False(await client.GetStatus(new CasItem { Url = address + "/post", MethodType = CasMethodType.Get }));
+            Assert.False(await client.GetStatus(new CasItem { Url = address + "/get", MethodType = (CasMethodType)2 }));
         }
 
         [Fact]

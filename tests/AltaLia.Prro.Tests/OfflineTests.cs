@@ -1,7 +1,10 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using AltaLia.EuSignCpWrapper;
 using AltaLia.Prro.Core;
+using AltaLia.Prro.Core.Command;
 using AltaLia.Prro.Core.Enums;
 using AltaLia.Prro.Core.Interfaces.Db;
 using AltaLia.Prro.Core.Exceptions;
@@ -19,7 +22,9 @@ namespace AltaLia.Prro.Tests
 {
     /// <summary>
     /// Offline work through the registrar (J12): the server drops out and comes back, manual
-    /// offline, offline limits, a refused packet, and an offline Z report and shift close.
+    /// offline, a state without an offline counter, an uploaded session whose stored documents are
+    /// gone, offline limits, a refused packet, and an offline Z report and shift close (also asked of
+    /// the command service while it is online).
     /// </summary>
     public class OfflineTests
     {
@@ -105,6 +110,70 @@ namespace AltaLia.Prro.Tests
             Assert.True(Server(register).Documents.Last().Is(DocumentType.StopOfflineSession));
             // the register goes on online in the session the server reserved next
             Assert.True(long.TryParse(await registrar.CreateReceipt(TestHost.Sale()), out _));
+        }
+
+        [Fact]
+        public async Task StateWithoutAnOfflineCounter_NumbersOfflineDocumentsFromOne()
+        {
+            await using var host = await TestHost.Create();
+            var registrar = await host.Start(TestServer.NextRegister());
+            await registrar.OpenShift();
+            await registrar.SetManualOfflineMode(true);
+            registrar.GetCurrentState().OfflineNextLocalNumber = null;
+
+            var sale = await registrar.CreateReceipt(TestHost.Sale());
+
+            // the start document took 1
+            Assert.Equal("2", sale.Split('.')[1]);
+            Assert.Equal(3, registrar.GetCurrentState().OfflineNextLocalNumber);
+        }
+
+        [Fact]
+        public async Task UploadedSessionWithoutStoredDocuments_GoesOnWithoutAStopDocument()
+        {
+            await using var host = await TestHost.Create();
+            var register = TestServer.NextRegister();
+            var registrar = await host.Start(register);
+            await registrar.OpenShift();
+            await registrar.SetManualOfflineMode(true);
+            var sale = await registrar.CreateReceipt(TestHost.Sale());
+            await OfflineModeWatcher.GetCurrentState();
+            await registrar.SetManualOfflineMode(false);
+            var session = long.Parse(sale.Split('.')[0]);
+            var storage = Storage(host);
+            ReceiptEntity stored;
+            while ((stored = await storage.GetLastReceiptByOfflineSessionId(session)) != null)
+            {
+                await storage.DeleteReceipt(stored.FiscalNumber);
+            }
+
+            var online = await registrar.CreateReceipt(TestHost.Sale());
+
+            Assert.True(long.TryParse(online, out _));
+            Assert.Equal(online, Server(register).Documents.Last().Info.NumFiscal);
+        }
+
+        [Fact]
+        public async Task ZReport_IsMadeOfflineWhenAskedWhileTheServiceIsOnline()
+        {
+            await using var host = await TestHost.Create();
+            var register = TestServer.NextRegister();
+            var registrar = await host.Start(register);
+            await registrar.OpenShift();
+            var library = EuSignCpLibraryFactory.Create();
+            library.ReadPrivateKey(Path.Combine(TestServer.Keys, "cashier1.pfx"), "cashier1", null);
+            var command = host.Provider.GetRequiredService<ICommandService>();
+            command.SetCompanyId("test");
+            command.Signaturer = library;
+            command.BusinessUnit = registrar.CurrentBusinessUnit;
+            command.PrroInfo = registrar.CurrentBusinessUnit.PrroInfos.Single(p => p.FiscalNumber == register);
+            await command.RefreshPrroState();
+
+            var report = (await command.ZReport(true)).ZReportInitiator;
+
+            Assert.True(report.Head.Offline);
+            Assert.StartsWith($"{Server(register).ReservedSessionId}.", report.Head.FiscalNumber);
+            Assert.Null(Server(register).Shifts.Last().ZReportFiscalNumber);
         }
 
         [Fact]

@@ -2,7 +2,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using AltaLia.Prro.Core.Enums;
 using AltaLia.Prro.Core.Models.Receipt;
+using AltaLia.Prro.Core.Utils;
 using AltaLia.Prro.Documents.Models.Receipt;
+using AltaLia.Prro.Documents.Models.ServerResponse.LastShiftTotals;
 using AltaLia.Prro.Documents.Models.ZReport;
 using AltaLia.Prro.Dto.Enums;
 using Xunit;
@@ -10,7 +12,8 @@ using Xunit;
 namespace AltaLia.Prro.Tests
 {
     /// <summary>
-    /// A whole online shift through the registrar, against the stand-in server (J4-J11, J14, J15).
+    /// A whole online shift through the registrar, against the stand-in server (J4-J11, J14, J15),
+    /// and the Z report filled from the server's shift totals.
     /// </summary>
     public class OnlineShiftTests
     {
@@ -58,6 +61,7 @@ namespace AltaLia.Prro.Tests
             Assert.True(await registrar.CloseShift() > 0);
             Assert.NotNull(registrar.CurrentShift.ClosedAt);
             Assert.Equal(ShiftState.Closed, registrar.GetCurrentState().CurrentShiftState);
+            Assert.Equal(220m, await registrar.GetCashCurrentValue());
 
             var zReports = await registrar.GetReceiptsByFilter(new FilterReceiptsModel
             {
@@ -67,6 +71,23 @@ namespace AltaLia.Prro.Tests
             var z = Assert.IsType<ZReportContent>(Assert.Single(zReports.RegistrarEntries));
             Assert.Equal(150m, z.Sales.Sum);
             Assert.Equal(50m, z.Refunds.Sum);
+        }
+
+        [Fact]
+        public void ShiftTotalsOfCurrencyExchange_FillTheZReportsDetails()
+        {
+            var report = new ZReportContent();
+
+            report.FillZReportWithShiftTotals(new ShiftTotals
+            {
+                CurrencyConversion = new ShiftTotalsCurrencyConversion
+                {
+                    Details = new() { new() { CurrencyCode = 840, ConversionOutForeignCurrency = 100m, StornoConversionOutForeignCurrency = 10m } }
+                }
+            });
+
+            var detail = Assert.Single(report.CurrencyExchangeOperations.Details);
+            Assert.Equal((100m, 10m), (detail.SumConvertationOutForeign, detail.SumStornoConvertationOutForeign));
         }
     }
 }

@@ -1,20 +1,24 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using AltaLia.EuSignCpWrapper;
+using AltaLia.Prro.Core;
 using AltaLia.Prro.Core.Command;
 using AltaLia.Prro.Core.Exceptions;
 using AltaLia.Prro.Core.Services;
 using AltaLia.Prro.Core.Utils;
+using AltaLia.Prro.Documents.Models.Configuration;
 using AltaLia.Prro.Dto.Enums;
+using AltaLia.Prro.Example.Storage;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
 namespace AltaLia.Prro.Tests
 {
     /// <summary>
-    /// Wiring into a host (J1), login and key info (J2), business units and registers (J3), the
+    /// Wiring into a host (J1, support sharing the core's settings), login and key info (J2), business units and registers (J3), the
     /// registrar's state (J4), cancelling and cash withdrawal (J8, J9), and the shift rules the
     /// registrar refuses.
     /// </summary>
@@ -28,6 +32,22 @@ namespace AltaLia.Prro.Tests
             Assert.NotNull(host.Provider.GetRequiredService<ICommandService>());
             Assert.NotNull(host.Provider.GetRequiredService<IServiceDocumentBuilder>());
             Assert.NotNull(host.Provider.GetRequiredService<SupportService>());
+
+            // support registered without settings of its own keeps the core's
+            var services = new ServiceCollection();
+            services.AddLogging();
+            services.AddSingleton<InMemoryStore>();
+            services.AddPrroCore<InMemoryPrroStorage, InMemoryDocumentStorage>(config =>
+            {
+                config.ServerUrl = TestServer.Url;
+                config.LoadUktzedDelegate = () => new List<string> { "2106909890" };
+            });
+            services.AddSupport<InMemorySupportStorage>();
+            await using var provider = services.BuildServiceProvider();
+            Assert.Equal(TestServer.Url, provider.GetRequiredService<PrroConfiguration>().ServerUrl);
+            var registrar = provider.GetRequiredService<IProgramRegistrar>();
+            Assert.True(registrar.Login(Path.Combine(TestServer.Keys, "cashier2.pfx"), "cashier2", null));
+            Assert.NotEmpty((await registrar.GetBusinessUnitsFromServer()).BusinessUnits);
         }
 
         [Fact]

@@ -29,7 +29,7 @@ namespace AltaLia.Prro.Tests
         {
             await using var host = await TestHost.Create();
             var (register, resign) = await OfflineShift(host);
-            var support = StartSupport(host, register);
+            var support = await StartSupport(host, register);
             var loaded = support.GetReceipts();
             Assert.Equal(new[] { XmlEntityType.StartOfflineSession, XmlEntityType.Sales, XmlEntityType.Sales, XmlEntityType.CashDeposit, XmlEntityType.ShiftZReport, XmlEntityType.ShiftClosed },
                 loaded.Select(r => r.Type));
@@ -71,13 +71,13 @@ namespace AltaLia.Prro.Tests
         {
             await using var host = await TestHost.Create();
             var (register, _) = await OfflineShift(host);
-            var support = StartSupport(host, register);
+            var support = await StartSupport(host, register);
             Assert.NotEmpty(support.GetReceipts());
 
             await support.DeleteNotUploadedReceipts();
 
             Assert.Empty(await host.Provider.GetRequiredService<ISupportStorage>().GetNotUploadedReceiptsByPrroFiscalNumber(register));
-            Assert.Empty(StartSupport(host, register).GetReceipts());
+            Assert.Empty((await StartSupport(host, register)).GetReceipts());
         }
 
         /// <summary>
@@ -117,11 +117,11 @@ namespace AltaLia.Prro.Tests
             return (register, resign);
         }
 
-        private static SupportService StartSupport(TestHost host, long register)
+        private static async Task<SupportService> StartSupport(TestHost host, long register)
         {
             var support = host.Provider.GetRequiredService<SupportService>();
             Assert.True(support.Login(Path.Combine(TestServer.Keys, "cashier1.pfx"), "cashier1", null));
-            support.Initialize(new SupportInitParameters { PrroInformation = new PrroInfoEntity { FiscalNumber = register } });
+            await support.Initialize(new SupportInitParameters { PrroInformation = new PrroInfoEntity { FiscalNumber = register } });
             return support;
         }
     }

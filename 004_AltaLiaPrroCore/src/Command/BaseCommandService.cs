@@ -227,7 +227,7 @@ namespace AltaLia.Prro.Core.Command
             receipt.Head.PreviousDocumentOfflineHash = previousDocumentOfflineHash;
             // Both counters advance even when custom numbers were given.
             PrroState.NextLocalNumber++;
-            PrroState.OfflineNextLocalNumber = PrroState.OfflineNextLocalNumber + 1;
+            PrroState.OfflineNextLocalNumber = (PrroState.OfflineNextLocalNumber ?? 1) + 1;
 
             await _prroStorage.SaveOrUpdatePrroState(PrroState);
         }

@@ -368,7 +368,7 @@ namespace AltaLia.Prro.Core.Command
             }
 
             var offlineSessionsMonthlyDuration = offlineSessionDurationMinutes
-                                                 + PrroState.OfflineSessionsMonthlyDuration ?? 0;
+                                                 + (PrroState.OfflineSessionsMonthlyDuration ?? 0);
 
             // Any single breach switches OfflineSupported off for the rest of the session. The
             // flag is not switched back on here.
@@ -487,8 +487,8 @@ namespace AltaLia.Prro.Core.Command
 
             // A stop is created only when an offline counter exists and the last stored document
             // is an offline one other than a stop.
-            if (!PrroState.OfflineNextLocalNumber.HasValue || lastReceipt != null &&
-                (lastReceipt.Type == XmlEntityType.StopOfflineSession || !registrarEntry.Head.Offline))
+            if (!PrroState.OfflineNextLocalNumber.HasValue || lastReceipt == null ||
+                lastReceipt.Type == XmlEntityType.StopOfflineSession || !registrarEntry.Head.Offline)
             {
                 return null;
             }
@@ -1188,7 +1188,7 @@ namespace AltaLia.Prro.Core.Command
                     OrderNumber = PrroState.NextLocalNumber,
                     UniqueId = _lastFiscalDocumentIdentifier.Value,
                     TestMode = IsTestingMode,
-                    Offline = IsOfflineMode,
+                    Offline = isOfflineMode,
 
                 },
             };

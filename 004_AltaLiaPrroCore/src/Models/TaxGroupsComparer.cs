@@ -20,10 +20,10 @@ namespace AltaLia.Prro.Core.Models
         }
 
         /// <summary>
-        /// The hash combines Letter and Name with case, so items that Equals treats as equal but
-        /// that differ only in case get different hashes and can land in separate groups.
+        /// Letter and Name are hashed ignoring case, as Equals compares them.
         /// </summary>
         public int GetHashCode(ReceiptTaxItem obj) =>
-            HashCode.Combine(obj.Letter, obj.Name, obj.Percent, obj.Type);
+            HashCode.Combine(StringComparer.InvariantCultureIgnoreCase.GetHashCode(obj.Letter ?? string.Empty),
+                StringComparer.InvariantCultureIgnoreCase.GetHashCode(obj.Name ?? string.Empty), obj.Percent, obj.Type);
     }
 }

@@ -222,7 +222,7 @@ namespace AltaLia.Prro.Core.Services
         /// </summary>
         public PrroStateEntity GetCurrentState()
         {
-            _commandService.ValidateOfflineLimits();
+            _commandService.ValidateOfflineLimits().GetAwaiter().GetResult();
             return _commandService.PrroState;
         }
 

@@ -172,9 +172,10 @@ namespace AltaLia.Prro.Core.Services
         private async Task CloseShift(SaveReceiptParameters parameters)
         {
             // Closing assumes parameters.Shift is already set to the open shift; a null shift
-            // throws here.
+            // throws here. The finish balance is the drawer's cash, counted while still open.
+            var finishBalance = await GetCashCurrentValue(parameters.Shift);
             parameters.Shift.ClosedAt = parameters.Ticket.OrderDateTime;
-            parameters.Shift.FinishBalance = decimal.Zero;
+            parameters.Shift.FinishBalance = finishBalance;
         }
 
         private ReceiptEntity GenerateReceiptEntity(

@@ -132,10 +132,9 @@ namespace AltaLia.Prro.Core.Services
         }
 
         /// <summary>
-        /// This is async void: callers cannot await the load, and exceptions from it are not
-        /// returned to the caller.
+        /// Loads the registrar's not-uploaded receipts; await it before using the service.
         /// </summary>
-        public async void Initialize(
+        public async Task Initialize(
             SupportInitParameters parameters)
         {
             PrroInformation = parameters.PrroInformation;
@@ -746,7 +745,11 @@ namespace AltaLia.Prro.Core.Services
         {
             var receipt = _receiptEntitesExtended.FirstOrDefault(x => x.Receipt.FiscalNumber == fiscalNumber);
 
-            // An unknown fiscal number leaves receipt null, so this throws.
+            if (receipt == null)
+            {
+                throw new Exception($"Чек з фіскальним номером {fiscalNumber} не знайдено");
+            }
+
             receipt.IsDeleted = true;
         }
 

@@ -81,7 +81,7 @@ namespace AltaLia.Prro.Core.Utils
                         InAttach = d.InAttach,
                         SurrCollection = d.SurrCollection,
                         SumStornoConvertationInForeign = d.StornoConversionInForeignCurrency,
-                        SumStornoConvertationOutForeign = d.ConversionOutForeignCurrency,
+                        SumStornoConvertationOutForeign = d.StornoConversionOutForeignCurrency,
                         StornoCommission = d.StornoCommission,
                     });
                 }

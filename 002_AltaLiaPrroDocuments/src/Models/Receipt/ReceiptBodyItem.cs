@@ -136,13 +136,20 @@ namespace AltaLia.Prro.Documents.Models.Receipt
 
         /// <summary>
         /// Builds the internal fiscal document line from this item. Excise labels are converted one
-        /// by one in their original order, and a null label list stays null.
+        /// by one in their original order, and a null label list stays null. Derived lines
+        /// override it to add their own fields.
         /// </summary>
-        public Internal.Models.Receipt.ReceiptBodyItem ToInternalModel()
+        public virtual Internal.Models.Receipt.ReceiptBodyItem ToInternalModel() =>
+            ToInternalModel<Internal.Models.Receipt.ReceiptBodyItem>();
+
+        /// <summary>
+        /// The common line fields on a new internal line of type <typeparamref name="T"/>.
+        /// </summary>
+        protected T ToInternalModel<T>() where T : Internal.Models.Receipt.ReceiptBodyItem, new()
         {
             // A UnitCode of 0, which marks a service, becomes null in the internal model. Any
             // other value, including null, is passed through unchanged.
-            var result = new Internal.Models.Receipt.ReceiptBodyItem()
+            var result = new T()
             {
                 Code = Code,
                 Barcode = Barcode,
@@ -174,7 +181,7 @@ namespace AltaLia.Prro.Documents.Models.Receipt
         /// <summary>
         /// Compares the fields listed below by value. Strings are compared ordinally and
         /// case-sensitively, so an empty string never equals null. Excise labels are compared in
-        /// order, each through its own equality.
+        /// order, each through its own equality; a null list equals an empty one.
         /// </summary>
         public bool Equals(ReceiptBodyItem other)
         {
@@ -202,7 +209,7 @@ namespace AltaLia.Prro.Documents.Models.Receipt
                    DiscountPercent == other.DiscountPercent &&
                    DiscountSum == other.DiscountSum &&
                    Comment == other.Comment &&
-                   (ExciseLabels != null ? ExciseLabels.SequenceEqual(other.ExciseLabels ?? new List<ReceiptBodyItemExciseLabel>()) : ExciseLabels == other.ExciseLabels);
+                   (ExciseLabels ?? new List<ReceiptBodyItemExciseLabel>()).SequenceEqual(other.ExciseLabels ?? new List<ReceiptBodyItemExciseLabel>());
         }
         /// <summary>
         /// Delegates to the typed overload. An object of any other type becomes null through the
@@ -212,14 +219,15 @@ namespace AltaLia.Prro.Documents.Models.Receipt
 
         /// <summary>
         /// Hashes through a value tuple. Its elements are combined in order, so changing their
-        /// order changes the hash values but not which items hash alike.
+        /// order changes the hash values but not which items hash alike. Excise labels are hashed
+        /// by their elements, a null list as an empty one, as Equals compares them.
         /// </summary>
         public override int GetHashCode()
         {
             return (Code, Barcode, Name, Uktzed, Dkpp, Description, UnitCode,
                 UnitName, Description, Amount, Price, Letters, Cost, UsageType,
                     DiscountType, SubTotal, DiscountNumber, DiscountTax, DiscountPercent, DiscountSum, Comment,
-                        ExciseLabels).GetHashCode();
+                        ExciseLabels?.Aggregate(0, (hash, label) => System.HashCode.Combine(hash, label)) ?? 0).GetHashCode();
         }
     }
 }

@@ -6,7 +6,7 @@ namespace AltaLia.Prro.Documents.Models.Receipt
     /// Currency-exchange line of a receipt. It carries both sides of the exchange, the rate with
     /// its timestamp, and the resulting sums in foreign and national currency.
     /// </summary>
-    public class ReceiptCurrencyBuyBodyItem
+    public class ReceiptCurrencyBuyBodyItem : ReceiptBodyItem
     {
         /// <summary>
         /// Код валюты, в которой совершается покупка
@@ -66,32 +66,31 @@ namespace AltaLia.Prro.Documents.Models.Receipt
         public bool CurrencyRefuseSell { get; set; }
 
         /// <summary>
-        /// Copies every property one to one into the internal currency-exchange item. Values are
-        /// passed as they are, so sums, rate and commission must already be consistent when this is
-        /// called. A property added here must also be added below, or it will not reach the fiscal
+        /// Copies the common line fields and every property one to one into the internal
+        /// currency-exchange item. Values are passed as they are, so sums, rate and commission must
+        /// already be consistent when this is called. A property added here must also be added below, or it will not reach the fiscal
         /// document.
         /// </summary>
-        public Prro.Documents.Internal.Models.Receipt.ReceiptCurrencyBuyBodyItem ToInternalModel()
+        public override Prro.Documents.Internal.Models.Receipt.ReceiptCurrencyBuyBodyItem ToInternalModel()
         {
             // CurrencyOerationType is passed through unchecked. Per its summary, 0 means foreign
             // currency bought for national and 1 means one foreign currency bought for another.
-            return new Prro.Documents.Internal.Models.Receipt.ReceiptCurrencyBuyBodyItem
-            {
-                InCurrencyCode = InCurrencyCode,
-                InCurrencySymbolicCode = InCurrencySymbolicCode,
-                InCurrencyName = InCurrencyName,
-                CurrencyOerationType = CurrencyOerationType,
-                OutCurrencyCode = OutCurrencyCode,
-                OutCurrencySymbolicCode = OutCurrencySymbolicCode,
-                OutCurrencyName = OutCurrencyName,
-                CurrencyCource = CurrencyCource,
-                CurrencyCourceDateTime = CurrencyCourceDateTime,
-                CurrencyForeignSum = CurrencyForeignSum,
-                CurrencyNationalSum = CurrencyNationalSum,
-                CurrencyConvertaionCommission = CurrencyConvertaionCommission,
-                CurrencyOperationsCount = CurrencyOperationsCount,
-                CurrencyRefuseSell = CurrencyRefuseSell
-            };
+            var item = ToInternalModel<Prro.Documents.Internal.Models.Receipt.ReceiptCurrencyBuyBodyItem>();
+            item.InCurrencyCode = InCurrencyCode;
+            item.InCurrencySymbolicCode = InCurrencySymbolicCode;
+            item.InCurrencyName = InCurrencyName;
+            item.CurrencyOerationType = CurrencyOerationType;
+            item.OutCurrencyCode = OutCurrencyCode;
+            item.OutCurrencySymbolicCode = OutCurrencySymbolicCode;
+            item.OutCurrencyName = OutCurrencyName;
+            item.CurrencyCource = CurrencyCource;
+            item.CurrencyCourceDateTime = CurrencyCourceDateTime;
+            item.CurrencyForeignSum = CurrencyForeignSum;
+            item.CurrencyNationalSum = CurrencyNationalSum;
+            item.CurrencyConvertaionCommission = CurrencyConvertaionCommission;
+            item.CurrencyOperationsCount = CurrencyOperationsCount;
+            item.CurrencyRefuseSell = CurrencyRefuseSell;
+            return item;
         }
     }
 }

@@ -4,7 +4,7 @@ namespace AltaLia.Prro.Documents.Models.Receipt
     /// Fuel station details for a receipt line: order, pump group, tank, column and nozzle. The
     /// numbers are kept as strings and passed on unparsed.
     /// </summary>
-    public class ReceiptGasBodyItem
+    public class ReceiptGasBodyItem : ReceiptBodyItem
     {
         /// <summary>
         /// Номер заказа на заправку
@@ -32,20 +32,19 @@ namespace AltaLia.Prro.Documents.Models.Receipt
         public bool FuelSalesSign { get; set; }
 
         /// <summary>
-        /// Copies all six properties into the internal fuel item. FuelSalesSign false means an
-        /// ordinary sale.
+        /// Copies the common line fields and all six fuel properties into the internal fuel item.
+        /// FuelSalesSign false means an ordinary sale.
         /// </summary>
-        public Prro.Documents.Internal.Models.Receipt.ReceiptGasBodyItem ToInternalModel()
+        public override Prro.Documents.Internal.Models.Receipt.ReceiptGasBodyItem ToInternalModel()
         {
-            return new Prro.Documents.Internal.Models.Receipt.ReceiptGasBodyItem
-            {
-                FuelOrderNumber = FuelOrderNumber,
-                FuelUnitName = FuelUnitName,
-                FuelTankNumber = FuelTankNumber,
-                FuelColumnNumber = FuelColumnNumber,
-                FuelFaucetNumber = FuelFaucetNumber,
-                FuelSalesSign = FuelSalesSign
-            };
+            var item = ToInternalModel<Prro.Documents.Internal.Models.Receipt.ReceiptGasBodyItem>();
+            item.FuelOrderNumber = FuelOrderNumber;
+            item.FuelUnitName = FuelUnitName;
+            item.FuelTankNumber = FuelTankNumber;
+            item.FuelColumnNumber = FuelColumnNumber;
+            item.FuelFaucetNumber = FuelFaucetNumber;
+            item.FuelSalesSign = FuelSalesSign;
+            return item;
         }
     }
 }

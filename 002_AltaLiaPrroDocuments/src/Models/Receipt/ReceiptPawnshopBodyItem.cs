@@ -8,14 +8,13 @@ namespace AltaLia.Prro.Documents.Models.Receipt
         public bool Direction { get; set; }
 
         /// <summary>
-        /// Sets Direction on a new internal pawnshop item.
+        /// Sets the common line fields and Direction on a new internal pawnshop item.
         /// </summary>
-        public Prro.Documents.Internal.Models.Receipt.ReceiptPawnshopBodyItem ToInternalModel()
+        public override Prro.Documents.Internal.Models.Receipt.ReceiptPawnshopBodyItem ToInternalModel()
         {
-            return new Prro.Documents.Internal.Models.Receipt.ReceiptPawnshopBodyItem
-            {
-                Direction = Direction
-            };
+            var item = ToInternalModel<Prro.Documents.Internal.Models.Receipt.ReceiptPawnshopBodyItem>();
+            item.Direction = Direction;
+            return item;
         }
     }
 }

@@ -88,9 +88,12 @@ namespace AltaLia.Prro.Documents.Models.Receipt
         /// </summary>
         public override bool Equals(object obj) => Equals(obj as ReceiptPayItem);
 
+        /// <summary>
+        /// Payment system entries are hashed by their elements, as Equals compares them.
+        /// </summary>
         public override int GetHashCode()
         {
-            return (Sum, Code, Name, Provided, Remains, PayInfo).GetHashCode();
+            return (Sum, Code, Name, Provided, Remains, PayInfo?.Aggregate(0, (hash, info) => HashCode.Combine(hash, info)) ?? 0).GetHashCode();
         }
     }
 }

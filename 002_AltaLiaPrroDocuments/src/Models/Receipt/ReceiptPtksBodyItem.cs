@@ -4,7 +4,7 @@ namespace AltaLia.Prro.Documents.Models.Receipt
     /// Payment-service details for a receipt line: recipient and bank data, payment purpose and
     /// basis, payer identity and payout type. Every value is free text except PayoutType.
     /// </summary>
-    public class ReceiptPtksBodyItem
+    public class ReceiptPtksBodyItem : ReceiptBodyItem
     {
         /// <summary>
         /// Розрахунковий рахунок отримувача платежу
@@ -72,28 +72,28 @@ namespace AltaLia.Prro.Documents.Models.Receipt
         public char PayoutType { get; set; }
 
         /// <summary>
-        /// Copies all fields one to one, with no validation of account, bank code or tax numbers.
-        /// Those values must already be in the form the fiscal document expects.
+        /// Copies the common line fields and all its own fields one to one, with no validation of
+        /// account, bank code or tax numbers. Those values must already be in the form the fiscal
+        /// document expects.
         /// </summary>
-        public Prro.Documents.Internal.Models.Receipt.ReceiptPtksBodyItem ToInternalModel()
+        public override Prro.Documents.Internal.Models.Receipt.ReceiptPtksBodyItem ToInternalModel()
         {
             // PayoutType is a char, so an unset value goes out as the default char, not as null.
-            return new Prro.Documents.Internal.Models.Receipt.ReceiptPtksBodyItem
-            {
-                RecipientNumber = RecipientNumber,
-                RecipientIpn = RecipientIpn,
-                BankCode = BankCode,
-                BankName = BankName,
-                BankRecipientNumber = BankRecipientNumber,
-                PayDetails = PayDetails,
-                PayPurpose = PayPurpose,
-                PayerName = PayerName,
-                PayerIpn = PayerIpn,
-                PayerPacrNumber = PayerPacrNumber,
-                PayerDetails = PayerDetails,
-                PayBasis = PayBasis,
-                PayoutType = PayoutType
-            };
+            var item = ToInternalModel<Prro.Documents.Internal.Models.Receipt.ReceiptPtksBodyItem>();
+            item.RecipientNumber = RecipientNumber;
+            item.RecipientIpn = RecipientIpn;
+            item.BankCode = BankCode;
+            item.BankName = BankName;
+            item.BankRecipientNumber = BankRecipientNumber;
+            item.PayDetails = PayDetails;
+            item.PayPurpose = PayPurpose;
+            item.PayerName = PayerName;
+            item.PayerIpn = PayerIpn;
+            item.PayerPacrNumber = PayerPacrNumber;
+            item.PayerDetails = PayerDetails;
+            item.PayBasis = PayBasis;
+            item.PayoutType = PayoutType;
+            return item;
         }
     }
 }

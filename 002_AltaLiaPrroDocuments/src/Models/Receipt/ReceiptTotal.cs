@@ -72,7 +72,11 @@ namespace AltaLia.Prro.Documents.Models.Receipt
                 other.SubCheck == SubCheck &&
                 other.DiscountType == DiscountType &&
                 other.DiscountPercent == DiscountPercent &&
-                other.DiscountSum == DiscountSum;
+                other.DiscountSum == DiscountSum &&
+                other.PartPaySum == PartPaySum &&
+                other.PartPayPercent == PartPayPercent &&
+                other.PartPayType == PartPayType &&
+                other.PrepaymentFiscalNumber == PrepaymentFiscalNumber;
         }
 
         /// <summary>
@@ -86,6 +90,6 @@ namespace AltaLia.Prro.Documents.Models.Receipt
         /// differently. The field order differs from Equals, which only changes the hash value. The
         /// hash reads settable properties, so a total must not change while it is a dictionary key.
         /// </summary>
-        public override int GetHashCode() => (TotalSum, PawnshopSumIssued, PawnshopSumReceived, RoundSum, NoRoundSum, NoTaxSum, Commission, UsageType, SubCheck, DiscountType, DiscountSum, DiscountPercent).GetHashCode();
+        public override int GetHashCode() => (TotalSum, PawnshopSumIssued, PawnshopSumReceived, RoundSum, NoRoundSum, NoTaxSum, Commission, UsageType, SubCheck, DiscountType, DiscountSum, DiscountPercent, PartPaySum, PartPayPercent, PartPayType, PrepaymentFiscalNumber).GetHashCode();
     }
 }

@@ -5,16 +5,19 @@ namespace AltaLia.Prro.Documents.Models.ZReport
     /// <summary>
     /// A single payment method amount for a fuel detail.
     /// </summary>
-    public class ZReportFuelPayForm
+    public class ZReportFuelPayForm : ZReportPayForm
     {
         /// <summary>
         /// amount
         /// </summary>
         public decimal Amount { get; set; }
 
-        public Internal.ZReport.ZReportFuelPayForm ToInternalModel() =>
+        public new Internal.ZReport.ZReportFuelPayForm ToInternalModel() =>
             new Internal.ZReport.ZReportFuelPayForm
             {
+                Code = Code,
+                Name = Name,
+                Sum = Sum,
                 Amount = Amount,
             };
     }

@@ -108,6 +108,10 @@ namespace AltaLia.Prro.Documents.Models.ZReport
         /// </summary>
         public override bool Equals(object? obj) => Equals(obj as ZReportPay);
 
-        public override int GetHashCode() => (Sum, PawnshopSumIssued, PawnshopSumReceived, RoundSum, NoRoundSum, TotalCurrencySum, TotalCurrencyCost, (TotalCurrencyCommission, PayForms, Taxes)).GetHashCode();
+        /// <summary>
+        /// The lists are hashed by their elements, as Equals compares them.
+        /// </summary>
+        public override int GetHashCode() => (Sum, PawnshopSumIssued, PawnshopSumReceived, RoundSum, NoRoundSum, TotalCurrencySum, TotalCurrencyCost,
+            (TotalCurrencyCommission, PayForms?.Aggregate(0, (hash, form) => HashCode.Combine(hash, form)) ?? 0, Taxes?.Aggregate(0, (hash, tax) => HashCode.Combine(hash, tax)) ?? 0)).GetHashCode();
     }
 }

@@ -138,10 +138,17 @@ namespace AltaLia.Prro.Documents.Internal.Models.Receipt
 
 		/// <summary>
 		/// Index is not carried over; rows in the view model are identified by list position only.
+		/// Derived rows override it to add their own fields.
 		/// </summary>
-		public AltaLia.Prro.Documents.Models.Receipt.ReceiptBodyItem ToViewModel()
+		public virtual AltaLia.Prro.Documents.Models.Receipt.ReceiptBodyItem ToViewModel() =>
+			ToViewModel<AltaLia.Prro.Documents.Models.Receipt.ReceiptBodyItem>();
+
+		/// <summary>
+		/// The common row fields on a new view model of type <typeparamref name="T"/>.
+		/// </summary>
+		protected T ToViewModel<T>() where T : AltaLia.Prro.Documents.Models.Receipt.ReceiptBodyItem, new()
 		{
-			return new AltaLia.Prro.Documents.Models.Receipt.ReceiptBodyItem
+			return new T
 			{
 				Code = Code,
 				Barcode = Barcode,

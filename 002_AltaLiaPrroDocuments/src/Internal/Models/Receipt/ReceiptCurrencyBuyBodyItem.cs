@@ -110,28 +110,29 @@ namespace AltaLia.Prro.Documents.Internal.Models.Receipt
         { }
 
         /// <summary>
-        /// Hides the base ToViewModel with new rather than overriding it, so a caller holding a
-        /// ReceiptBodyItem reference gets the base mapping, not this one. Only the currency fields
-        /// are copied here; no base class property is set on the result. The property names keep
+        /// Overrides the base ToViewModel, so a caller holding a ReceiptBodyItem reference gets this
+        /// mapping too: the common row fields and the currency fields. The property names keep
         /// their spelling (CurrencyOerationType, CurrencyCource, CurrencyConvertaionCommission) on
         /// both sides, so a rename has to touch the view model too.
         /// </summary>
-        public new Models.ReceiptCurrencyBuyBodyItem ToViewModel() => new()
+        public override Models.ReceiptCurrencyBuyBodyItem ToViewModel()
         {
-            InCurrencyCode = InCurrencyCode,
-            InCurrencySymbolicCode = InCurrencySymbolicCode,
-            InCurrencyName = InCurrencyName,
-            CurrencyOerationType = CurrencyOerationType,
-            OutCurrencyCode = OutCurrencyCode,
-            OutCurrencySymbolicCode = OutCurrencySymbolicCode,
-            OutCurrencyName = OutCurrencyName,
-            CurrencyCource = CurrencyCource,
-            CurrencyCourceDateTime = CurrencyCourceDateTime,
-            CurrencyForeignSum = CurrencyForeignSum,
-            CurrencyNationalSum = CurrencyNationalSum,
-            CurrencyConvertaionCommission = CurrencyConvertaionCommission,
-            CurrencyOperationsCount = CurrencyOperationsCount,
-            CurrencyRefuseSell = CurrencyRefuseSell
-        };
+            var item = ToViewModel<Models.ReceiptCurrencyBuyBodyItem>();
+            item.InCurrencyCode = InCurrencyCode;
+            item.InCurrencySymbolicCode = InCurrencySymbolicCode;
+            item.InCurrencyName = InCurrencyName;
+            item.CurrencyOerationType = CurrencyOerationType;
+            item.OutCurrencyCode = OutCurrencyCode;
+            item.OutCurrencySymbolicCode = OutCurrencySymbolicCode;
+            item.OutCurrencyName = OutCurrencyName;
+            item.CurrencyCource = CurrencyCource;
+            item.CurrencyCourceDateTime = CurrencyCourceDateTime;
+            item.CurrencyForeignSum = CurrencyForeignSum;
+            item.CurrencyNationalSum = CurrencyNationalSum;
+            item.CurrencyConvertaionCommission = CurrencyConvertaionCommission;
+            item.CurrencyOperationsCount = CurrencyOperationsCount;
+            item.CurrencyRefuseSell = CurrencyRefuseSell;
+            return item;
+        }
     }
 }

@@ -58,19 +58,20 @@ namespace AltaLia.Prro.Documents.Internal.Models.Receipt
         { }
 
         /// <summary>
-        /// Declared with new, so it runs only when the static type is ReceiptGasBodyItem; through a
-        /// ReceiptBodyItem reference the base method runs instead. Only the fuel fields are copied
-        /// to the view model; FuelSalesSign keeps its meaning, true for a sale and false for a
-        /// return.
+        /// Overrides the base ToViewModel, so it runs through a ReceiptBodyItem reference too. The
+        /// common row fields and the fuel fields are copied to the view model; FuelSalesSign keeps
+        /// its meaning, true for a sale and false for a return.
         /// </summary>
-        public new Models.ReceiptGasBodyItem ToViewModel() => new()
+        public override Models.ReceiptGasBodyItem ToViewModel()
         {
-            FuelOrderNumber = FuelOrderNumber,
-            FuelUnitName = FuelUnitName,
-            FuelTankNumber = FuelTankNumber,
-            FuelColumnNumber = FuelColumnNumber,
-            FuelFaucetNumber = FuelFaucetNumber,
-            FuelSalesSign = FuelSalesSign
-        };
+            var item = ToViewModel<Models.ReceiptGasBodyItem>();
+            item.FuelOrderNumber = FuelOrderNumber;
+            item.FuelUnitName = FuelUnitName;
+            item.FuelTankNumber = FuelTankNumber;
+            item.FuelColumnNumber = FuelColumnNumber;
+            item.FuelFaucetNumber = FuelFaucetNumber;
+            item.FuelSalesSign = FuelSalesSign;
+            return item;
+        }
     }
 }

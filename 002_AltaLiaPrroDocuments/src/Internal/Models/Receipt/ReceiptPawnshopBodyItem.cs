@@ -28,13 +28,15 @@ namespace AltaLia.Prro.Documents.Internal.Models.Receipt
         { }
 
         /// <summary>
-        /// Hides the base ToViewModel with new; only Direction is carried over, with true for
-        /// paying out a sum and false for receiving one.
+        /// The common row fields and Direction, with true for paying out a sum and false for
+        /// receiving one.
         /// </summary>
-        public new Models.ReceiptPawnshopBodyItem ToViewModel() => new()
+        public override Models.ReceiptPawnshopBodyItem ToViewModel()
         {
-            Direction = Direction
-        };
+            var item = ToViewModel<Models.ReceiptPawnshopBodyItem>();
+            item.Direction = Direction;
+            return item;
+        }
 
     }
 }

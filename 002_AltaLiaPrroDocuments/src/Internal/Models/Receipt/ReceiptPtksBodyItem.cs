@@ -100,27 +100,28 @@ namespace AltaLia.Prro.Documents.Internal.Models.Receipt
         { }
 
         /// <summary>
-        /// Hides the base ToViewModel with new, so it runs only through a ReceiptPtksBodyItem
-        /// reference. It copies the payment fields as they are. PayoutType is a char and is copied
-        /// unchanged. RecipientNumber holds the RECIPIENTNM element even though that element is the
-        /// recipient's name.
+        /// Overrides the base ToViewModel, so it runs through a ReceiptBodyItem reference too. It
+        /// copies the common row fields and the payment fields as they are. PayoutType is a char
+        /// and is copied unchanged. RecipientNumber holds the RECIPIENTNM element even though that
+        /// element is the recipient's name.
         /// </summary>
-        public new Models.ReceiptPtksBodyItem ToViewModel() => new()
+        public override Models.ReceiptPtksBodyItem ToViewModel()
         {
-
-            RecipientNumber = RecipientNumber,
-            RecipientIpn = RecipientIpn,
-            BankCode = BankCode,
-            BankName = BankName,
-            BankRecipientNumber = BankRecipientNumber,
-            PayDetails = PayDetails,
-            PayPurpose = PayPurpose,
-            PayerName = PayerName,
-            PayerIpn = PayerIpn,
-            PayerPacrNumber = PayerPacrNumber,
-            PayerDetails = PayerDetails,
-            PayBasis = PayBasis,
-            PayoutType = PayoutType
-        };
+            var item = ToViewModel<Models.ReceiptPtksBodyItem>();
+            item.RecipientNumber = RecipientNumber;
+            item.RecipientIpn = RecipientIpn;
+            item.BankCode = BankCode;
+            item.BankName = BankName;
+            item.BankRecipientNumber = BankRecipientNumber;
+            item.PayDetails = PayDetails;
+            item.PayPurpose = PayPurpose;
+            item.PayerName = PayerName;
+            item.PayerIpn = PayerIpn;
+            item.PayerPacrNumber = PayerPacrNumber;
+            item.PayerDetails = PayerDetails;
+            item.PayBasis = PayBasis;
+            item.PayoutType = PayoutType;
+            return item;
+        }
     }
 }

@@ -15,12 +15,15 @@ namespace AltaLia.Prro.Documents.Internal.Models.ZReport
     public Types.Decimal2 Amount { set; get; }
 
     /// <summary>
-    /// Only Amount is carried over; the inherited code, name and sum of the pay form are not copied
-    /// into the fuel view model.
+    /// The inherited code, name and sum of the pay form and the amount are carried over; the ROWNUM
+    /// index is not.
     /// </summary>
-    public Documents.Models.ZReport.ZReportFuelPayForm ToViewModel()
+    public new Documents.Models.ZReport.ZReportFuelPayForm ToViewModel()
      => new()
      {
+       Code = Code,
+       Name = Name,
+       Sum = Sum,
        Amount = Amount
      };
   }

@@ -79,7 +79,9 @@ namespace AltaLia.Prro.Documents.Models.ServerResponse.PrroState
                 && this.OfflineSeed == comp.OfflineSeed
                 && this.OfflineNextLocalNum == comp.OfflineNextLocalNum
                 && this.OfflineSessionDuration == comp.OfflineSessionDuration
-                && this.OfflineSessionsMonthlyDuration == comp.OfflineSessionsMonthlyDuration;
+                && this.OfflineSessionsMonthlyDuration == comp.OfflineSessionsMonthlyDuration
+                && this.IsPrroWasDeletedWithOpenedShift == comp.IsPrroWasDeletedWithOpenedShift
+                && Equals(this.BusinessUnit, comp.BusinessUnit);
         }
 
         public override int GetHashCode()

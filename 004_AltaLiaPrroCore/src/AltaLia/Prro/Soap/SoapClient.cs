@@ -162,7 +162,7 @@ namespace AltaLia.Prro.Soap {
         
         public GateSoapClient() : 
                 base(GateSoapClient.GetBindingForEndpoint(GateSoapClient.EndpointConfiguration.GateSoap), GateSoapClient.GetEndpointAddress(GateSoapClient.EndpointConfiguration.GateSoap)) {
-            this.Endpoint.Name = EndpointConfiguration.GateSoap12.ToString();
+            this.Endpoint.Name = EndpointConfiguration.GateSoap.ToString();
         }
         
         public GateSoapClient(GateSoapClient.EndpointConfiguration endpointConfiguration, string remoteAddress) : 
