@@ -78,7 +78,7 @@ namespace AltaLia.Prro.Core.HttpClient.Commands
             byte[] data = cmd.ToJson().ToUtf8();
             return Signature == null
                 ? data
-                : Signature.Sign(data);;
+                : Signature.Sign(data);
         }
 
         public byte[] GetCommand(ReceiptBase cmd)
