@@ -14,7 +14,7 @@ namespace AltaLia.Prro.Documents.Models.ZReport
         /// <summary>
         /// Always true, which tells this header apart from other registrar entry heads.
         /// </summary>
-        public bool IsZReport => !false;
+        public bool IsZReport => true;
         public Guid UniqueId { get; set; }
         public string Tin { get; set; }
         public string Ipn { get; set; }
