@@ -149,7 +149,7 @@ namespace AltaLia.Prro.Documents.Models.Receipt
         {
             // A UnitCode of 0, which marks a service, becomes null in the internal model. Any
             // other value, including null, is passed through unchanged.
-            var result = new T()
+            return new T()
             {
                 Code = Code,
                 Barcode = Barcode,
@@ -167,15 +167,13 @@ namespace AltaLia.Prro.Documents.Models.Receipt
                 DiscountType = DiscountType,
                 SubTotal = SubTotal,
                 DiscountNumber = DiscountNumber,
-                DiscountTax = (char?)DiscountTax,
+                DiscountTax = DiscountTax,
                 DiscountPercent = DiscountPercent,
                 DiscountSum = DiscountSum,
                 Comment = Comment,
                 PartPaySum = PartPaySum,
                 ExciseLabels = ExciseLabels?.Select(x => x.ToInternalModel()).ToList(),
             };
-
-            return result;
         }
 
         /// <summary>

@@ -94,7 +94,8 @@ namespace AltaLia.Prro.Documents.Models.Ticket
         public Internal.Models.Ticket.TicketResponse ToInternalModel()
         {
             // Field-by-field copy; OrderDateTime is derived and so is not copied.
-            var item = new Internal.Models.Ticket.TicketResponse()
+            // The caller owns the new object; later changes to this ticket do not reach it.
+            return new Internal.Models.Ticket.TicketResponse()
             {
                 Id = Id,
                 OrderDate = OrderDate,
@@ -107,8 +108,6 @@ namespace AltaLia.Prro.Documents.Models.Ticket
                 ErrorText = ErrorText,
                 Version = Version
             };
-            // The caller owns the new object; later changes to this ticket do not reach it.
-            return item;
         }
     }
 }

@@ -77,7 +77,7 @@ namespace AltaLia.Prro.Documents.Models.ZReport
         /// </summary>
         public Internal.Models.ZReport.ZReportHead ToInternalModel()
         {
-            var item = new Internal.Models.ZReport.ZReportHead()
+            return new Internal.Models.ZReport.ZReportHead()
             {
                 UniqueId = UniqueId,
                 Tin = Tin,
@@ -98,7 +98,6 @@ namespace AltaLia.Prro.Documents.Models.ZReport
                 Revoked = Revoked,
                 TestMode = TestMode
             };
-            return item;
         }
     }
 }
