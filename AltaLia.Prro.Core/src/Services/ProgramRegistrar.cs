@@ -544,8 +544,8 @@ namespace AltaLia.Prro.Core.Services
         public Task RestoreAllReceiptsByCurrentMonthFromServer()
         {
             var dateTimeNow = DateTime.Now;
-            var lastDayPreviousMonth = new DateTime(dateTimeNow.Year, dateTimeNow.Month, 1);
-            return RestoreShiftFromServer(true, lastDayPreviousMonth, dateTimeNow);
+            var firstDayOfMonth = new DateTime(dateTimeNow.Year, dateTimeNow.Month, 1);
+            return RestoreShiftFromServer(true, firstDayOfMonth, dateTimeNow);
         }
 
         private IEuSignCpLibrary GetEuSignCpSignaturer()
@@ -1319,9 +1319,9 @@ namespace AltaLia.Prro.Core.Services
             }
             else
             {
-                var lastZReportId = await _storageService.GetOpenShiftReceiptByShiftId(
+                var openShiftFiscalNumber = await _storageService.GetOpenShiftReceiptByShiftId(
                     CurrentShift.Id, CurrentRegistrarInfo.FiscalNumber);
-                tickets = await _commandService.GetTicketsByShift(CurrentShift.ShiftId, lastZReportId);
+                tickets = await _commandService.GetTicketsByShift(CurrentShift.ShiftId, openShiftFiscalNumber);
             }
 
             try
@@ -1530,9 +1530,9 @@ namespace AltaLia.Prro.Core.Services
         /// <summary>
         /// One totals row per Z-report. A missing section counts as zero.
         /// </summary>
-        private void RecountZReportsTotals(ref PeriodicReport zReportTotals, ZReportContent report)
+        private void RecountZReportsTotals(ref PeriodicReport periodicReport, ZReportContent report)
         {
-            zReportTotals.ZReportTotals.Add(new ZReportTotals
+            periodicReport.ZReportTotals.Add(new ZReportTotals
             {
                 SalesSum = report.Sales?.Sum ?? decimal.Zero,
                 RefundsSum = report.Refunds?.Sum ?? decimal.Zero,
