@@ -199,9 +199,8 @@ namespace AltaLia.Prro.Core.Command
                 crc32.Initialize();
                 crc32.ComputeHash(handShake);
 
-                var controlNumber = (uint)0;
                 // Reads the hash bytes in machine byte order.
-                controlNumber = BitConverter.ToUInt32(crc32.Hash, 0) % 10000;
+                var controlNumber = BitConverter.ToUInt32(crc32.Hash, 0) % 10000;
                 return controlNumber == 0 ? 1 : controlNumber; //Prevent zero
             }
 
