@@ -395,8 +395,7 @@ namespace AltaLia.Prro.Core.Command
             // corrected, not replaced.
             if (PrroState is null)
             {
-                var prroState = await _prroStorage.GetPrroStateByFiscalNumber(PrroInfo.FiscalNumber);
-                PrroState = prroState;
+                PrroState = await _prroStorage.GetPrroStateByFiscalNumber(PrroInfo.FiscalNumber);
             }
 
             if (PrroState is null)
@@ -1440,14 +1439,12 @@ namespace AltaLia.Prro.Core.Command
         {
             // Stage offsets: receipts run 10 to 70 and saving starts at 70. Other stages pass
             // through unchanged.
-            var result = restoreStatusType switch
+            return restoreStatusType switch
             {
                 RestoreStatusType.RestoreReceipts => (statusProgress + 10),
                 RestoreStatusType.SaveToDatabase => (statusProgress + 70),
                 _ => statusProgress
             };
-            
-            return result;
         }
 
         private async Task<TicketResponseExtended> ProcessShiftCommand(DocumentType type, bool isOfflineMode)
