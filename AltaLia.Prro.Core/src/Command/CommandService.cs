@@ -91,7 +91,7 @@ namespace AltaLia.Prro.Core.Command
 
             TicketResponseExtended ticket;
             // The identifier is reused until a ticket is built, so a retry after a thrown send
-            // keeps the same UniqueId. It is cleared only on success at line 137.
+            // keeps the same UniqueId. It is cleared only on success.
             _lastFiscalDocumentIdentifier ??= Guid.NewGuid();
 
             var command = new ReceiptCommand(Signaturer);
@@ -976,8 +976,8 @@ namespace AltaLia.Prro.Core.Command
 
             TicketResponseExtended ticket;
 
-            // As in cash commands, the identifier survives a failed send and is cleared only at
-            // line 890.
+            // As in cash commands, the identifier survives a failed send and is cleared only on
+            // success.
             _lastFiscalDocumentIdentifier ??= Guid.NewGuid();
             var command = new ReceiptCommand(Signaturer);
 
