@@ -188,7 +188,7 @@ namespace AltaLia.Prro.Core.Services
 
             // The entity stores both the signed XML as received and a re-serialized internal
             // model; the cash calculation reads the latter.
-            var receiptEntity = new ReceiptEntity
+            return new ReceiptEntity
             {
                 PrroFiscalNumber = parameters.PrroInfo.FiscalNumber,
                 OfflineSessionId = parameters.PrroState.OfflineSessionId,
@@ -212,8 +212,6 @@ namespace AltaLia.Prro.Core.Services
                 CreatedAt = parameters.CustomCreatedAt ?? DateTime.Now,
                 Revoked = parameters.Ticket.Revoked
             };
-
-            return receiptEntity;
         }
 
         public async Task<bool> SaveOrUpdateUserPrivateKey(PrivateKeyEntity privateKey) =>
