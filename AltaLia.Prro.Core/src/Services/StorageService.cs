@@ -1,3 +1,4 @@
+using AltaLia.Prro.Core.Enums;
 using AltaLia.Prro.Core.HttpClient.Interfaces;
 using AltaLia.Prro.Core.Interfaces.Db;
 using AltaLia.Prro.Core.Models.Internal;
@@ -277,7 +278,7 @@ namespace AltaLia.Prro.Core.Services
                                 .ToViewModel();
                             // Only payment lines with code 0 are counted, so other payment forms
                             // on the same receipt do not change drawer cash.
-                            value += receiptModel.Pay?.Where(w => w.Code == 0)?.Sum(s => s.Sum) ?? default;
+                            value += receiptModel.Pay?.Where(w => w.Code == (uint)PaymentType.Cash)?.Sum(s => s.Sum) ?? default;
                         }
                         break;
                     }
@@ -288,7 +289,7 @@ namespace AltaLia.Prro.Core.Services
                             var receiptModel = Documents.Utils.XmlConvertor
                                 .Deserialize<ReceiptBase>(receipt.Xml)
                                 .ToViewModel();
-                            value -= receiptModel.Pay?.Where(w => w.Code == 0)?.Sum(s => s.Sum) ?? default;
+                            value -= receiptModel.Pay?.Where(w => w.Code == (uint)PaymentType.Cash)?.Sum(s => s.Sum) ?? default;
                         }
                         break;
                     }
