@@ -56,7 +56,7 @@ namespace AltaLia.Prro.Tests
             Assert.Equal(2u, report.Sales.OrdersCount);
             Assert.Equal(new[] { 200m, 100m }, report.Sales.PayForms.Select(p => p.Sum));
             Assert.Equal(200m, report.Body.ServiceInput);
-            Assert.Equal(made.Where(r => r.Type == XmlEntityType.ZReport).Select(r => r.FiscalNumber), report.ZReportTotals.Select(t => t.ZReporFiscalNumber));
+            Assert.Equal(made.Where(r => r.Type == XmlEntityType.ZReport).Select(r => r.FiscalNumber), report.ZReportTotals.Select(t => t.ZReportFiscalNumber));
 
             // Before Initialize the report needs its register and company, and takes its head from the first Z report.
             var fresh = second.Provider.GetRequiredService<IProgramRegistrar>();
@@ -64,7 +64,7 @@ namespace AltaLia.Prro.Tests
             filter.RegistrarFiscalNumbers = new() { register };
             filter.CompanyId = "test";
             var offline = await fresh.GetPeriodicReport(filter);
-            Assert.Equal(register, offline.Head.FiscalrroNumber);
+            Assert.Equal(register, offline.Head.FiscalPrroNumber);
             Assert.Equal(300m, offline.Sales.Sum);
         }
 

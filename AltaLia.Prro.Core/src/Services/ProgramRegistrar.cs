@@ -1466,12 +1466,12 @@ namespace AltaLia.Prro.Core.Services
             {
                 periodicReport.Head.Ipn = CurrentBusinessUnit.Ipn;
                 periodicReport.Head.Tin = CurrentBusinessUnit.Tin;
-                periodicReport.Head.LocalrroNumber = CurrentRegistrarInfo.LocalNumber;
+                periodicReport.Head.LocalPrroNumber = CurrentRegistrarInfo.LocalNumber;
                 periodicReport.Head.OrganizationName = CurrentBusinessUnit.OrgName;
                 periodicReport.Head.PointAddress = CurrentBusinessUnit.Address;
                 periodicReport.Head.PointName = CurrentBusinessUnit.Name;
                 periodicReport.Head.CashierName = CashierName;
-                periodicReport.Head.FiscalrroNumber = CurrentRegistrarInfo.FiscalNumber;
+                periodicReport.Head.FiscalPrroNumber = CurrentRegistrarInfo.FiscalNumber;
 
                 if (zReportsCollectionIsEmpty)
                 {
@@ -1487,12 +1487,12 @@ namespace AltaLia.Prro.Core.Services
 
                 periodicReport.Head.Ipn = firstZReport.Head.Ipn;
                 periodicReport.Head.Tin = firstZReport.Head.Tin;
-                periodicReport.Head.LocalrroNumber = firstZReport.Head.LocalrroNumber;
+                periodicReport.Head.LocalPrroNumber = firstZReport.Head.LocalrroNumber;
                 periodicReport.Head.OrganizationName = firstZReport.Head.OrganizationName;
                 periodicReport.Head.PointAddress = firstZReport.Head.PointAddress;
                 periodicReport.Head.PointName = firstZReport.Head.PointName;
                 periodicReport.Head.CashierName = firstZReport.Head.CashierName;
-                periodicReport.Head.FiscalrroNumber = firstZReport.Head.FiscalrroNumber;
+                periodicReport.Head.FiscalPrroNumber = firstZReport.Head.FiscalrroNumber;
             }
 
             // Z-report sums are added field by field. For example, two reports with cash sales of
@@ -1536,7 +1536,7 @@ namespace AltaLia.Prro.Core.Services
             {
                 SalesSum = report.Sales?.Sum ?? decimal.Zero,
                 RefundsSum = report.Refunds?.Sum ?? decimal.Zero,
-                ZReporFiscalNumber = report.Head.FiscalNumber,
+                ZReportFiscalNumber = report.Head.FiscalNumber,
                 ZReportCreatedAt = report.GetOrderCreatedAt()
             });
         }

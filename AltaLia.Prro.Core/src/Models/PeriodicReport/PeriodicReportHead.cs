@@ -23,9 +23,9 @@ namespace AltaLia.Prro.Core.Models.PeriodicReport
 
         public string PointAddress { get; set; }
 
-        public long LocalrroNumber { get; set; }
+        public long LocalPrroNumber { get; set; }
 
-        public long FiscalrroNumber { get; set; }
+        public long FiscalPrroNumber { get; set; }
 
         public string CashierName { get; set; }
 

@@ -12,7 +12,7 @@ namespace AltaLia.Prro.Core.Models.PeriodicReport
         /// <summary>
         /// Фискальный номер z-отчета
         /// </summary>
-        public string ZReporFiscalNumber { get; set; }
+        public string ZReportFiscalNumber { get; set; }
 
         /// <summary>
         /// Дата и время создания z-отчета 
