@@ -1423,7 +1423,7 @@ namespace AltaLia.Prro.Core.Command
             _progressStatusModel.StatusProgress = currProgress;
             // The same model instance is mutated and passed every time. Subscribers see later
             // changes to it.
-            _progressStatusModel.PRROFiscallNumber = PrroInfo != null ? PrroInfo.FiscalNumber : 0;
+            _progressStatusModel.PrroFiscalNumber = PrroInfo != null ? PrroInfo.FiscalNumber : 0;
 
             if(ex != null)
             {

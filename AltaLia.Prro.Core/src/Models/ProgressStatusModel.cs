@@ -7,7 +7,7 @@ namespace AltaLia.Prro.Core.Models
     {
         public RestoreStatusType StatusType { get; set; }
 
-        public long PRROFiscallNumber { get; set; }
+        public long PrroFiscalNumber { get; set; }
 
         public int StatusProgress { get; set; }
 
