@@ -44,7 +44,7 @@ namespace AltaLia.Prro.Core.Services
 
         public PrroInfoEntity PrroInformation { get; set; }
 
-        private List<ReceiptEntityExtended> _receiptEntitesExtended = new List<ReceiptEntityExtended>();
+        private List<ReceiptEntityExtended> _receiptEntitiesExtended = new List<ReceiptEntityExtended>();
 
         private static readonly Encoding Enc = Encoding.GetEncoding(1251);       
 
@@ -187,11 +187,11 @@ namespace AltaLia.Prro.Core.Services
 
             if (resignReceiptModel.PreviousDocumentHash != null)
             {
-                var result1 = resignReceiptModel.PreviousDocumentHash;
+                var suppliedHash = resignReceiptModel.PreviousDocumentHash;
                 // Clearing it makes the supplied hash apply to the first chained document only.
                 // Later ones take their hash from result.
                 resignReceiptModel.PreviousDocumentHash = null;
-                return result1;
+                return suppliedHash;
             }
 
             if (result != null && result.Any())
@@ -280,7 +280,7 @@ namespace AltaLia.Prro.Core.Services
             _logger.LogDebug("Перерахунок z-звіту");
             _logger.LogDebug("Отримання чеків за зміну");
 
-            var receiptsByShift = _receiptEntitesExtended.Where(r => !r.IsDeleted && r.Receipt.ShiftId == shiftId).Select(r => r.Receipt).ToList() ?? new List<ReceiptEntity>();
+            var receiptsByShift = _receiptEntitiesExtended.Where(r => !r.IsDeleted && r.Receipt.ShiftId == shiftId).Select(r => r.Receipt).ToList() ?? new List<ReceiptEntity>();
             
             _logger.LogDebug("Отрмання звіту");
 
@@ -422,7 +422,7 @@ namespace AltaLia.Prro.Core.Services
 
             var hash = HashUtils.GenerateHash(command.GetCommand());
 
-            _receiptEntitesExtended.Add(new ReceiptEntityExtended
+            _receiptEntitiesExtended.Add(new ReceiptEntityExtended
             {
                 Receipt = new ReceiptEntity
                       {
@@ -450,7 +450,7 @@ namespace AltaLia.Prro.Core.Services
         /// </summary>
         private async Task LoadData(long fiscalNumberPrro)
         {
-            if (_receiptEntitesExtended.Any())
+            if (_receiptEntitiesExtended.Any())
             {
                 return;
             }
@@ -461,7 +461,7 @@ namespace AltaLia.Prro.Core.Services
             {
                 receipt.SignedXml = null;
 
-                _receiptEntitesExtended.Add(new ReceiptEntityExtended
+                _receiptEntitiesExtended.Add(new ReceiptEntityExtended
                 {
                     Receipt = receipt
                 });
@@ -483,7 +483,7 @@ namespace AltaLia.Prro.Core.Services
 
             _logger.LogDebug("Отримання чека з бази для оновлення");
 
-            var eachReceiptEntityExtended = _receiptEntitesExtended.FirstOrDefault(r => r.Receipt.FiscalNumber == (string)internalReceipt.Head.FiscalNumber);
+            var eachReceiptEntityExtended = _receiptEntitiesExtended.FirstOrDefault(r => r.Receipt.FiscalNumber == (string)internalReceipt.Head.FiscalNumber);
 
             if (eachReceiptEntityExtended == null)
             {
@@ -499,11 +499,11 @@ namespace AltaLia.Prro.Core.Services
 
             _logger.LogDebug("оновлення в базі даних");
             
-            var index = _receiptEntitesExtended.IndexOf(eachReceiptEntityExtended);
+            var index = _receiptEntitiesExtended.IndexOf(eachReceiptEntityExtended);
 
             // The entry is replaced rather than edited, so any IsDeleted flag on it is reset to
             // false.
-            _receiptEntitesExtended[index] = new ReceiptEntityExtended
+            _receiptEntitiesExtended[index] = new ReceiptEntityExtended
             {
                 Receipt = receiptEntity,
                 OldFiscalNumber = model.OldFiscalNumber
@@ -526,7 +526,7 @@ namespace AltaLia.Prro.Core.Services
         /// </summary>
         public async Task<bool> UpdateReceiptNumber(ResignReceiptsModel resignReceiptModel)
         {
-            var receipts = _receiptEntitesExtended
+            var receipts = _receiptEntitiesExtended
                 .Where(r => !r.IsDeleted)
                 .Select(r => r.Receipt)
                 .Where(r => !r.Uploaded)
@@ -639,16 +639,16 @@ namespace AltaLia.Prro.Core.Services
 
             // Only entries re-signed in this pass remain, and each keeps its pre-renumbering
             // fiscal number in OldFiscalNumber.
-            _receiptEntitesExtended = receiptEntityExtended;
+            _receiptEntitiesExtended = receiptEntityExtended;
 
             // Upload happens before the save, so the Uploaded flags set by a successful upload are
             // what get persisted. If an upload throws, nothing is saved.
             if (resignReceiptModel.IsNeedSendReceipts)
             {
-                await SendOfflineReceiptsChunks(_receiptEntitesExtended);
+                await SendOfflineReceiptsChunks(_receiptEntitiesExtended);
             }
 
-            await _supportStorage.SaveResignEntity(_receiptEntitesExtended);
+            await _supportStorage.SaveResignEntity(_receiptEntitiesExtended);
 
             return true;
         }
@@ -743,7 +743,7 @@ namespace AltaLia.Prro.Core.Services
         /// </summary>
         public async Task DeleteReceipt(string fiscalNumber)
         {
-            var receipt = _receiptEntitesExtended.FirstOrDefault(x => x.Receipt.FiscalNumber == fiscalNumber);
+            var receipt = _receiptEntitiesExtended.FirstOrDefault(x => x.Receipt.FiscalNumber == fiscalNumber);
 
             if (receipt == null)
             {
@@ -759,7 +759,7 @@ namespace AltaLia.Prro.Core.Services
         /// </summary>
         private void SetReceiptUploaded(List<string> chunkIds)
         {
-            foreach (var receipt in _receiptEntitesExtended.Where(r => chunkIds.Contains(r.Receipt.FiscalNumber)))
+            foreach (var receipt in _receiptEntitiesExtended.Where(r => chunkIds.Contains(r.Receipt.FiscalNumber)))
             {
                 receipt.Receipt.Uploaded = true;                
             }
@@ -767,12 +767,12 @@ namespace AltaLia.Prro.Core.Services
 
         public List<ReceiptEntity> GetReceipts()
         {
-            if (_receiptEntitesExtended == null || !_receiptEntitesExtended.Any())
+            if (_receiptEntitiesExtended == null || !_receiptEntitiesExtended.Any())
             {
                 return new List<ReceiptEntity>();
             }
 
-            return _receiptEntitesExtended.Where(r => !r.IsDeleted).Select(r => r.Receipt).ToList();
+            return _receiptEntitiesExtended.Where(r => !r.IsDeleted).Select(r => r.Receipt).ToList();
         }
 
         public async Task DeleteNotUploadedReceipts()
