@@ -133,8 +133,8 @@ namespace AltaLia.Prro.Core.Services
 						if (ticketFromStorage == null)
 						{
 								ReceiveResponseBody response = await ReceiveTicket(message);
-								TaxReportContainerBuilder taxReportCreatorService = new TaxReportContainerBuilder(Signaturer);
-								Models.Internal.ResponseTicket receiptModel = taxReportCreatorService.GetResponse(response.messageData);
+								TaxReportContainerBuilder containerBuilder = new TaxReportContainerBuilder(Signaturer);
+								Models.Internal.ResponseTicket responseTicket = containerBuilder.GetResponse(response.messageData);
 								// Ticket replies arrive with "RPL" in the file name where the
 								// stored report used "XML"; every occurrence is replaced, so the
 								// rest of the name must match the sent file name exactly or the
@@ -150,8 +150,8 @@ namespace AltaLia.Prro.Core.Services
 								}
 								Ticket ticket = new Ticket
 								{
-										Response = receiptModel.Message,
-										Type = receiptModel.Type,
+										Response = responseTicket.Message,
+										Type = responseTicket.Type,
 										DocumentId = report.Id,
 										Number = message
 								};
@@ -173,8 +173,8 @@ namespace AltaLia.Prro.Core.Services
 			// lookup later depends on it.
 			string fileName = form.Head.GetFileName();
 			string xml = XmlConvertor.Serialize(form);
-			TaxReportContainerBuilder taxReportCreatorService = new TaxReportContainerBuilder(Signaturer, senderEmail, RecipientCertificate);
-			byte[] bytes = taxReportCreatorService.GetContainer(xml, fileName);
+			TaxReportContainerBuilder containerBuilder = new TaxReportContainerBuilder(Signaturer, senderEmail, RecipientCertificate);
+			byte[] bytes = containerBuilder.GetContainer(xml, fileName);
 			SendResponse sendResponse = await SoapClient.SendAsync(new SendRequest
 			{
 				Body = new SendRequestBody

@@ -199,8 +199,8 @@ namespace AltaLia.Prro.Core.Utils
         /// </summary>
         public static void FillCashReceipt(ref decimal model, XmlEntity entity)
         {
-            var request = XmlConvertor.Deserialize<ReceiptBase>(entity.Xml);
-            model += request.Total.TotalSum!;
+            var receipt = XmlConvertor.Deserialize<ReceiptBase>(entity.Xml);
+            model += receipt.Total.TotalSum!;
         }
 
         /// <summary>
