@@ -94,16 +94,12 @@ namespace AltaLia.Prro.Core.Services
 		{
 			// PageSize is Int32.MaxValue so one request returns the whole list; the result is null
 			// when the client returns null.
-			List<KATOTTGItem> result =
-				(await _httpClient.GetByTopLevel(new Filter { Level = TerritoryLevel.Area, Page = 1, PageSize = Int32.MaxValue }))?.Results;
-			return result;
+			return (await _httpClient.GetByTopLevel(new Filter { Level = TerritoryLevel.Area, Page = 1, PageSize = Int32.MaxValue }))?.Results;
 		}
 
 		public async Task<List<KATOTTGItem>> GetKATOTTGByParentCode(string katottg)
 		{
-			List<KATOTTGItem> result =
-				(await _httpClient.GetByParentCode(new Filter { Page = 1, PageSize = Int32.MaxValue, ParentCode = katottg }))?.Results;
-			return result;
+			return (await _httpClient.GetByParentCode(new Filter { Page = 1, PageSize = Int32.MaxValue, ParentCode = katottg }))?.Results;
 		}
 
 		public async Task<bool> RegisterPrro(CreatePrroForm createPrroForm)
@@ -196,14 +192,13 @@ namespace AltaLia.Prro.Core.Services
 			}
 			// The report is stored only after the gateway accepted it, so the stored XML is
 			// exactly what was sent, unsigned.
-			bool isSavedReport = await _storageService.SaveOrUpdateReport(new Dto.Report.Report
+			return await _storageService.SaveOrUpdateReport(new Dto.Report.Report
 			{
 				CreatedAt = DateTime.Now,
 				FileName = fileName,
 				Xml = xml,
 				Type = (int)form.Head.SubType
 			});
-			return isSavedReport;
 		}
 
 		private async Task<List<string>> GetMessages()

@@ -213,9 +213,7 @@ namespace AltaLia.Prro.Core.Services
             if (receipt.Type == XmlEntityType.ServiceOutput || receipt.Type == XmlEntityType.CashDeposit
                 || receipt.Type == XmlEntityType.Refund || receipt.Type == XmlEntityType.Sales)
             {
-                var result = await UpdateZReportIfNeeded(receipt.ShiftId);
-                
-                return result;
+                return await UpdateZReportIfNeeded(receipt.ShiftId);
             }
 
             return true;
@@ -381,7 +379,7 @@ namespace AltaLia.Prro.Core.Services
             }
 
             var control = new StringBuilder();
-            control.Append(string.Join(",", stringList)).ToString();
+            control.Append(string.Join(",", stringList));
 
             byte[] bytes = EncodingHelper.GlobalEncoding.GetBytes(control.ToString());
 
@@ -399,10 +397,8 @@ namespace AltaLia.Prro.Core.Services
             }
         }
 
-        private string SerializeReceipt(IRegistrarEntry registrarEntry)
+        private string SerializeReceipt(IRegistrarEntry receipt)
         {
-            var receipt = registrarEntry;
-
             return !receipt.Head.IsZReport ? XmlConvertor.Serialize(((Documents.Models.Receipt.ReceiptBase)receipt).ToInternalModel()) : XmlConvertor.Serialize(((Documents.Models.ZReport.ZReportContent)receipt).ToInternalModel());
         }
 

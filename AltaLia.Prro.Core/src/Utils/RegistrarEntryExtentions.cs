@@ -42,12 +42,10 @@ namespace AltaLia.Prro.Core.Utils
         {
             // Sections are compared with Equals, so the result depends on how those section types
             // define equality.
-            var equals = x.Sales.Equals(y.Sales) &&
-                         x.Refunds.Equals(y.Refunds) &&
-                         x.Body.Equals(y.Body) &&
-                         x.CashIssuanceOperations.Equals(y.CashIssuanceOperations);
-
-            return equals;
+            return x.Sales.Equals(y.Sales) &&
+                   x.Refunds.Equals(y.Refunds) &&
+                   x.Body.Equals(y.Body) &&
+                   x.CashIssuanceOperations.Equals(y.CashIssuanceOperations);
         }
 
         public static bool EqualsBody(this ReceiptBase x, ReceiptBase y)
