@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using AltaLia.EuSignCpWrapper.Entities.Interfaces;
 using AltaLia.Prro.Core.HttpClient.Commands;
 using AltaLia.Prro.Core.HttpClient.Interfaces;
 using AltaLia.Prro.Core.Interfaces.Db;
@@ -91,7 +90,7 @@ namespace AltaLia.Prro.Core
 
         public static async Task<ServerStateResponse> GetServerStateResponse()
         {
-            var command = new GetServerStateCommand((IDigitalSignaturer)null);
+            var command = new GetServerStateCommand(null);
             await HttpClient.Process(command);
             return command.GetAnswer();
         }

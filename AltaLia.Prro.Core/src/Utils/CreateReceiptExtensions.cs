@@ -135,7 +135,7 @@ namespace AltaLia.Prro.Core.Utils
                         Type = (uint)taxDefinition.Type,
                         Name = ReceiptTaxUtils.GetTaxGroupNameByType(taxDefinition.Type),
                         Letter = taxDefinition.Letter.ToString(),
-                        Percent = (decimal)taxDefinition.Percent
+                        Percent = taxDefinition.Percent
                     };
                     // The tax is extracted from a price that already includes it: turnover 120 at
                     // 20% gives 120*20/120 = 20.
@@ -153,7 +153,7 @@ namespace AltaLia.Prro.Core.Utils
                     Type = (uint)taxDef.Type,
                     Name = ReceiptTaxUtils.GetTaxGroupNameByType(taxDef.Type),
                     Letter = taxDef.Letter.ToString(),
-                    Percent = (decimal)taxDef.Percent
+                    Percent = taxDef.Percent
                 };
                 // The main tax is taken from the base left after excise: 105 at 5% excise gives 5,
                 // then 100 at 20% VAT gives 16.67.

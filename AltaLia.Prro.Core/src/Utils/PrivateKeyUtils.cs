@@ -1,5 +1,4 @@
 using AltaLia.EuSignCpWrapper;
-using AltaLia.EuSignCpWrapper.Entities.Interfaces;
 using AltaLia.EuSignCpWrapper.Entities.Models;
 using AltaLia.Prro.Documents.Models.Configuration;
 using System.Collections.Generic;
@@ -24,7 +23,7 @@ namespace AltaLia.Prro.Core.Utils
             // If reading fails and throws, UnloadPrivateKey below is never reached.
             euSignCpLibrary.ReadPrivateKey(privateKeyPath, password, ca);
 
-            var privateKeyInfo = ((IDigitalSignaturer)euSignCpLibrary).PrivateKeyInfo;
+            var privateKeyInfo = euSignCpLibrary.PrivateKeyInfo;
             euSignCpLibrary.UnloadPrivateKey();
             return privateKeyInfo;
         }
@@ -37,7 +36,7 @@ namespace AltaLia.Prro.Core.Utils
                 : null;
             euSignCpLibrary.ReadPrivateKey(privateKey, password, ca);
 
-            var privateKeyInfo = ((IDigitalSignaturer)euSignCpLibrary).PrivateKeyInfo;
+            var privateKeyInfo = euSignCpLibrary.PrivateKeyInfo;
             euSignCpLibrary.UnloadPrivateKey();
             return privateKeyInfo;
         }
@@ -50,7 +49,7 @@ namespace AltaLia.Prro.Core.Utils
                 : null;
             euSignCpLibrary.ReadPrivateKey(typeName, deviceName, password, ca);
 
-            var privateKeyInfo = ((IDigitalSignaturer)euSignCpLibrary).PrivateKeyInfo;
+            var privateKeyInfo = euSignCpLibrary.PrivateKeyInfo;
             euSignCpLibrary.UnloadPrivateKey();
             return privateKeyInfo;
         }
@@ -63,7 +62,7 @@ namespace AltaLia.Prro.Core.Utils
                 : null;
             euSignCpLibrary.ReadPrivateKey(typeIndex, deviceIndex, deviceName, password, ca);
 
-            var privateKeyInfo = ((IDigitalSignaturer)euSignCpLibrary).PrivateKeyInfo;
+            var privateKeyInfo = euSignCpLibrary.PrivateKeyInfo;
             euSignCpLibrary.UnloadPrivateKey();
             return privateKeyInfo;
         }

@@ -20,7 +20,7 @@ namespace AltaLia.Prro.Core.Utils
 
             // The head is cast to ReceiptHead, so a receipt whose head is of another type throws
             // here.
-            var head = (ReceiptHead)receipt.Head!;
+            var head = (ReceiptHead)receipt.Head;
 
             // Document types checked first take precedence over the subtype; only the remaining
             // types fall through to the subtype mapping.

@@ -200,7 +200,7 @@ namespace AltaLia.Prro.Core.Utils
         public static void FillCashReceipt(ref decimal model, XmlEntity entity)
         {
             var receipt = XmlConvertor.Deserialize<ReceiptBase>(entity.Xml);
-            model += receipt.Total.TotalSum!;
+            model += receipt.Total.TotalSum;
         }
 
         /// <summary>
@@ -216,9 +216,9 @@ namespace AltaLia.Prro.Core.Utils
 
             var receipt = XmlConvertor.Deserialize<ReceiptBase>(entity.Xml);
             model.OrdersCount++;
-            model.TotalSum += receipt.Total.TotalSum!;
-            model.RoundSum += receipt.Total.RoundSum!;
-            model.NoRoundSum += receipt.Total.NoRoundSum!;
+            model.TotalSum += receipt.Total.TotalSum;
+            model.RoundSum += receipt.Total.RoundSum;
+            model.NoRoundSum += receipt.Total.NoRoundSum;
 
             // Taxes are merged by letter only; receipts with the same letter but a different rate
             // or name add into the first entry seen.
