@@ -244,7 +244,7 @@ namespace AltaLia.Prro.Core.Utils
                         Percent = taxItem.Percent,
                         Sign = taxItem.Sign,
                         Turnover = taxItem.Turnover,
-                        TurnoverDiscount = taxItem.TuroverDiscount,
+                        TurnoverDiscount = taxItem.TurnoverDiscount,
                         SourceSum = taxItem.SourceSum,
                         Sum = taxItem.Sum
                     });
@@ -254,7 +254,7 @@ namespace AltaLia.Prro.Core.Utils
                     // Only amounts accumulate; the type, name, percent and sign of the first entry
                     // for that letter are kept.
                     modelTax.Turnover += taxItem.Turnover;
-                    modelTax.TurnoverDiscount += taxItem.TuroverDiscount;
+                    modelTax.TurnoverDiscount += taxItem.TurnoverDiscount;
                     modelTax.SourceSum += taxItem.SourceSum;
                     modelTax.Sum += taxItem.Sum;
                 }

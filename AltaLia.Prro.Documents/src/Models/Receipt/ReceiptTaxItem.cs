@@ -49,7 +49,7 @@ namespace AltaLia.Prro.Documents.Models.Receipt
                 Percent = Percent,
                 Sign = Sign,
                 Turnover = Turnover,
-                TuroverDiscount = TurnoverDiscount,
+                TurnoverDiscount = TurnoverDiscount,
                 SourceSum = SourceSum,
                 Sum = Sum
             };

@@ -60,7 +60,7 @@ namespace AltaLia.Prro.Documents.Internal.Models.Receipt
         /// Сумма оборота с учетом скидки для данного налога/сбора
         /// </summary>
         [XmlElement("TURNOVERDISCOUNT")]
-        public Decimal2 TuroverDiscount { get; set; }
+        public Decimal2 TurnoverDiscount { get; set; }
 
         /// <summary>
         /// Сумма, от которой рассчитывается налог/сбор
@@ -81,11 +81,10 @@ namespace AltaLia.Prro.Documents.Internal.Models.Receipt
             : base()
         { }
         /// <summary>
-        /// Maps TuroverDiscount, the TURNOVERDISCOUNT element, onto TurnoverDiscount in the view
-        /// model, so the two names differ on purpose across the mapping. Sum, SourceSum and Percent
-        /// are copied as read, so this method checks nothing about how the amounts relate to each
-        /// other; for example, a Percent of 20.00 on a SourceSum of 100.00 does not force Sum to be
-        /// 20.00.
+        /// Maps TurnoverDiscount, the TURNOVERDISCOUNT element, onto TurnoverDiscount in the view
+        /// model. Sum, SourceSum and Percent are copied as read, so this method checks nothing
+        /// about how the amounts relate to each other; for example, a Percent of 20.00 on a
+        /// SourceSum of 100.00 does not force Sum to be 20.00.
         /// </summary>
         public Models.ReceiptTaxItem ToViewModel() => new()
         {
@@ -95,7 +94,7 @@ namespace AltaLia.Prro.Documents.Internal.Models.Receipt
             Percent = Percent,
             Sign = Sign,
             Turnover = Turnover,
-            TurnoverDiscount = TuroverDiscount,
+            TurnoverDiscount = TurnoverDiscount,
             SourceSum = SourceSum,
             Sum = Sum
         };
