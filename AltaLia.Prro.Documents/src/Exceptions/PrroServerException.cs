@@ -28,8 +28,8 @@ namespace AltaLia.Prro.Documents.Exceptions
 
 				// Takes the last space-separated word of the first line. "Error 5\ndetails" gives
 				// "5", which is ShiftNotOpened. A reply that doesn't parse, or names no defined
-				// code, casts int.MinValue, which is Unknown.
-				return (ErrorCode)(Enum.TryParse(message.Split('\n')[0].Split(' ').Last(), out ErrorCode c) && Enum.IsDefined(c) ? (int)c : int.MinValue);
+				// code, gives Unknown.
+				return Enum.TryParse(message.Split('\n')[0].Split(' ').Last(), out ErrorCode code) && Enum.IsDefined(code) ? code : ErrorCode.Unknown;
 			}
 			catch { return ErrorCode.Unknown; }
 		}
