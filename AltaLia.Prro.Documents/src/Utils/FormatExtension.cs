@@ -10,10 +10,10 @@ namespace AltaLia.Prro.Documents.Utils
     /// </summary>
     internal static class FormatExtension
     {
-        private static IFormatProvider _createProvider;
+        private static IFormatProvider _invariantProvider;
 
         public static IFormatProvider InvariantProvider =>
-            _createProvider ??= CreateProvider();
+            _invariantProvider ??= CreateProvider();
         
         /// <summary>
         /// With a format string, numbers use the provider with no group separator, so 1234567.5
