@@ -26,21 +26,21 @@ namespace AltaLia.Prro.Documents.Utils
             {
                 JObject jsonObject = JObject.Load(reader);
 
-                IRegistrarEntryHead? registrarEntry;
+                IRegistrarEntryHead? registrarEntryHead;
                 // The match is case-insensitive. A missing IsZReport throws NullReferenceException
                 // and is not caught below.
                 if (jsonObject.GetValue("IsZReport", StringComparison.InvariantCultureIgnoreCase)!.Value<bool>())
                 {
-                    registrarEntry = new ZReportHead();
+                    registrarEntryHead = new ZReportHead();
                 }
                 else
                 {
-                    registrarEntry = new ReceiptHead();
+                    registrarEntryHead = new ReceiptHead();
                 }
 
-                serializer.Populate(jsonObject.CreateReader(), registrarEntry);
+                serializer.Populate(jsonObject.CreateReader(), registrarEntryHead);
 
-                return registrarEntry;
+                return registrarEntryHead;
             }
             catch (JsonReaderException)
             {
