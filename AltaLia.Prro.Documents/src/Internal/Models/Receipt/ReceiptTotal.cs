@@ -76,22 +76,22 @@ namespace AltaLia.Prro.Documents.Internal.Models.Receipt
 		{
 			return new ViewModelsNs.ReceiptTotal
 			{
-				TotalSum = (decimal)(FormattedDecimal)TotalSum,
-				PawnshopSumIssued = (decimal?)(FormattedDecimal)PawnshopSumIssued,
-				PawnshopSumReceived = (decimal?)(FormattedDecimal)PawnshopSumReceived,
-				RoundSum = (decimal?)(FormattedDecimal)RoundSum,
-				NoRoundSum = (decimal?)(FormattedDecimal)NoRoundSum,
-				NoTaxSum = (decimal?)(FormattedDecimal)NoTaxSum,
-				Commission = (decimal)(FormattedDecimal)Commission,
+				TotalSum = TotalSum,
+				PawnshopSumIssued = PawnshopSumIssued,
+				PawnshopSumReceived = PawnshopSumReceived,
+				RoundSum = RoundSum,
+				NoRoundSum = NoRoundSum,
+				NoTaxSum = NoTaxSum,
+				Commission = Commission,
 				UsageType = UsageType,
-				SubCheck = (decimal?)(FormattedDecimal)SubCheck,
+				SubCheck = SubCheck,
 				DiscountType = DiscountType,
-				DiscountPercent = (decimal?)(FormattedDecimal)DiscountPercent,
-				DiscountSum = (decimal)(FormattedDecimal)DiscountSum,
-				PartPaySum = (decimal?)(FormattedDecimal)PartPaySum,
-				PartPayPercent = (decimal?)(FormattedDecimal)PartPayPercent,
+				DiscountPercent = DiscountPercent,
+				DiscountSum = DiscountSum,
+				PartPaySum = PartPaySum,
+				PartPayPercent = PartPayPercent,
 				PartPayType = PartPayType,
-				PrepaymentFiscalNumber = (string)(LimitedString)PrepaymentFiscalNumber,
+				PrepaymentFiscalNumber = PrepaymentFiscalNumber,
 			};
 		}
 	}
