@@ -28,7 +28,7 @@ namespace AltaLia.Prro.Documents.Internal.Models.XmlForms
     {
       // ReportingDate fills both month and year, each type taking its own part; the recipient code
       // joins the two-digit region and district codes as text.
-      var head = new TaxReportHead<XmlDocumentCode>
+      Head = new TaxReportHead<XmlDocumentCode>
       {
         TIN = createCashierForm.TaxNumber,
         Code = createCashierForm.SignerType == SignerType.Org ? XmlDocumentCode.FirstCode : XmlDocumentCode.SecondCode,
@@ -47,7 +47,6 @@ namespace AltaLia.Prro.Documents.Internal.Models.XmlForms
         RecipientCode = $"{createCashierForm.RegionCode:00}{createCashierForm.DistrictCode:00}"
       };
 
-      Head = head;
       // Each cashier becomes one cell in four parallel columns built in the same order, so row N
       // of every column belongs to the same person; an empty CashierModels gives empty columns.
       Body = new RegisterCashierBody

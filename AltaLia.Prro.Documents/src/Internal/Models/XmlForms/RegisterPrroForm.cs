@@ -23,7 +23,7 @@ namespace AltaLia.Prro.Documents.Internal.Models.XmlForms
     /// </summary>
     public RegisterPrroForm(CreatePrroForm createPrroForm) : base("F1316604.XSD")
     {
-      var head = new TaxReportHead<XmlDocumentCode>()
+      Head = new TaxReportHead<XmlDocumentCode>()
       {
         TIN = createPrroForm.TaxNumber,
         CreatedDate = createPrroForm.CreatedDate,
@@ -43,7 +43,6 @@ namespace AltaLia.Prro.Documents.Internal.Models.XmlForms
         RecipientCode = $"{createPrroForm.RegionCode:00}{createPrroForm.DistrictCode:00}",
       };
 
-      Head = head;
       // BusinessUnit is dereferenced for three fields, so it must not be null here; unlike the
       // cashier form, SignerType is passed through unchanged.
       Body = new RegisterPrroBody
