@@ -4,13 +4,13 @@ namespace AltaLia.Prro.Documents.Utils
 {
     public static class EncodingHelper
     {
-        public static byte[] ToW1251(this string e) => GlobalEncoding.GetBytes(e);
+        public static byte[] ToW1251(this string text) => GlobalEncoding.GetBytes(text);
 
-        public static string FromW1251(this byte[] e) => GlobalEncoding.GetString(e);
+        public static string FromW1251(this byte[] bytes) => GlobalEncoding.GetString(bytes);
 
-        public static byte[] ToUtf8(this string e) => Encoding.UTF8.GetBytes(e);
+        public static byte[] ToUtf8(this string text) => Encoding.UTF8.GetBytes(text);
 
-        public static string FromUtf8(this byte[] e) => Encoding.UTF8.GetString(e);
+        public static string FromUtf8(this byte[] bytes) => Encoding.UTF8.GetString(bytes);
 
         /// <summary>
         /// Windows-1251 must be obtainable through Encoding.GetEncoding; a new Encoding instance is
